@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Diagnostics;
 using System.IO;
 using Aspose.Email;
-using UseOffice.CodexNet;
 using Aspose.Email.Mail;
 using NReco.PdfGenerator;
 
@@ -17,7 +16,7 @@ namespace QuadeRio
 	      {
 	        int iRemoveLen = strSourceDirectory.Length;
 
-	        string strLevel = null;
+	        Aspose.Email.Outlook.Pst.FolderInfo strLevel = null;
 	        int iLevel = 3;
 	        int iIndex = 0;
 	        while (iIndex < srcMboxFiles.Count)
@@ -116,7 +115,7 @@ namespace QuadeRio
 	        messageBoxText += '\n' + c4e49296105c170a7520e675ab68f8ea1.Text.Trim();
 
 	        string strOutputPath = c4e49296105c170a7520e675ab68f8ea1.Text;
-	        UpdateForm2();
+	        CleanUp();
 
 	        DialogResult result = TopMostMessageBox.Show(messageBoxText, strMessageBoxCaption);
 
@@ -133,7 +132,7 @@ namespace QuadeRio
 
 	        try
 	        {
-	        Process.Start(GetLaunchTarget(c4e49296105c170a7520e675ab68f8ea1.Text.Trim()));
+	        Process.Start(GetPublisherExportPath(c4e49296105c170a7520e675ab68f8ea1.Text.Trim()));
 	        }
 	        catch
 	        {

@@ -14,7 +14,7 @@ using Aspose.Email.Formats;
 using Aspose.Email.Formats.Mbox;
 using Aspose.Email.Printing;
 using Aspose;
-using SautinSoft.UseOffice;
+using static SautinSoft.UseOffice;
 using iTextSharp.text.pdf;
 using System.Drawing;
 using System.Security.Cryptography;
@@ -794,7 +794,7 @@ namespace QuadeRio
                                                         if (File.Exists(strFilePath2)) File.Delete(strFilePath2);
                                                         else strFilePath2 = folderPath + @"\" + num.ToString() + ".doc";
 
-                                                        m_UseOffice.ConvertFile(strHTML_path_TMP1, strFilePath2, eDirection.HTML_to_DOC);
+                                                        ulibAspose.ConvertFile(strHTML_path_TMP1, strFilePath2, eDirection.HTML_to_DOC);
 
                                                         if (File.Exists(strHTML_path_TMP1)) File.Delete(strHTML_path_TMP1);
                                                     }
@@ -941,7 +941,7 @@ namespace QuadeRio
                                                         if (File.Exists(strFilePath2)) File.Delete(strFilePath2);
                                                         else strFilePath2 = folderPath + @"\" + num.ToString() + ".rtf";
 
-                                                        int iConverted = m_UseOffice.ConvertFile(strHTML_path_TMP1, strFilePath2, eDirection.HTML_to_RTF);
+                                                        int iConverted = ulibAspose.ConvertFile(strHTML_path_TMP1, strFilePath2, eDirection.HTML_to_RTF);
 
                                                         if (File.Exists(strHTML_path_TMP1)) File.Delete(strHTML_path_TMP1);
                                                     }
@@ -986,8 +986,8 @@ namespace QuadeRio
                                                                 }
 
                                                                 //Creating new Domino email with attachments
-                                                                NotesDocument docEmbedded_DOMINO = DBMailClient.CreateDocument();
-                                                                NotesStream domino_Stream = SessionMailClient.CreateStream();
+                                                                NotesDocument docEmbedded_DOMINO = DestNSFPath.CreateDocument();
+                                                                NotesStream domino_Stream = DominoSession.CreateStream();
 
                                                                 if (msgMapi_TMP.BodyHtml.Length == 0)
                                                                 {

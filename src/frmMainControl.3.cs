@@ -964,7 +964,7 @@ namespace QuadeRio
         #region Export to MBOX Format
         /// <summary>
         /// Same flow as the PST export, but it passes 4 to ReadFolderStructure. It also releases
-        /// the shared obj_writer once after the last file.
+        /// the shared mBoxreader_Write once after the last file.
         /// </summary>
         private void ProcessMboxFilesToMBOX()
         {
@@ -1062,14 +1062,14 @@ namespace QuadeRio
                 }
 
                 // Close the existing file handle
-                if (obj_writer != null)
+                if (mBoxreader_Write != null)
                 {
-                    // obj_writer is a form field, not a local. It is disposed once after all
+                    // mBoxreader_Write is a form field, not a local. It is disposed once after all
                     // files, not per file. It is not released here if an exception reaches the
                     // outer catch.
-                    obj_writer.Dispose();
+                    mBoxreader_Write.Dispose();
                     // Set to null so a later null check sees no open writer.
-                    obj_writer = null;
+                    mBoxreader_Write = null;
                 }
 
                 string strMsg;
@@ -1102,7 +1102,7 @@ namespace QuadeRio
             }
             catch (System.Exception ex)
             {
-                // Only the message is shown; obj_writer, CleanUp and the summary are left
+                // Only the message is shown; mBoxreader_Write, CleanUp and the summary are left
                 // untouched on this path.
                 System.Windows.Forms.DialogResult res = MessageBox.Show(ex.Message);
             }

@@ -26,8 +26,8 @@ namespace QuadeRio
         NotesDatabase target = null;
         NotesDatabase dest = null;
         NotesDatabase DestNSFPath = null;
-        MboxrdStorageWriter Mbwriter = null;
-        SautinSoft.UseOffice f = null;
+        MboxrdStorageWriter mBoxreader_Write = null;
+        SautinSoft.UseOffice ulibAspose = null;
 
         public ArrayList srcMboxFiles = new ArrayList();
         public List<string> ListSelectedPath;
@@ -75,6 +75,21 @@ namespace QuadeRio
         private Label lblTitle;
         private PictureBox picHeader;
         private Button btnCancel;
+
+        // The other parts of the form name the same fields differently.
+        TextBox txtDestPath { get { return txtEMCFilePath; } }
+        TextBox c4e49296105c170a7520e675ab68f8ea1 { get { return txtEMCFilePath; } }
+        bool blCancel { get { return blAbort; } }
+        bool c28442aa89e4a562f63a2c88170021e28 { get { return blAbort; } }
+        string strAttFileName { get { return strFileStatus; } set { strFileStatus = value; } }
+        string c25ec1c026ff4527d97a6b080eb65af36 { get { return strFileStatus; } set { strFileStatus = value; } }
+
+        const string strkWasCanceled = "Conversion has been aborted because of a user choice.";
+        const string strkWorkWasCompleted = "Conversion is complete.";
+        const string strkDemoMessage = "Would you like up to migrate up to 1000 items per folders? Purchase Non Demo Version";
+
+        // The chosen output option at the start of a run (cboConvertOption.SelectedIndex).
+        int iAttachmentOption;
 
         public frmMainControl()
         {
@@ -187,11 +202,152 @@ namespace QuadeRio
 
             return true;
         }
+        void Application_Launch()
+        {
+            this.Text = strApplicationTitle;
+            AdjustTitleToCenter();
+        }
+        /// <summary>
+        /// -1 while a run is going: the inputs, OK and the demo picture are off and Cancel is on.
+        /// Any other value puts them back as Application_Load left them.
+        /// </summary>
+        void setControlMethod(int iStatus)
+        {
+            if (InvokeRequired)
+            {
+                Invoke(new Action<int>(setControlMethod), iStatus);
+                return;
+            }
+            bool blIdle = iStatus != -1;
+            rdoSourceFolder.Enabled = txtSourcePath.Enabled = btnBrowseSource.Enabled = blIdle;
+            txtEMCFilePath.Enabled = btnBrowseDestination.Enabled = cboConvertOption.Enabled = blIdle;
+            cmdOK.Enabled = blIdle;
+            picDemoInfo.Enabled = blIdle && blDemo;
+            btnCancel.Enabled = true;
+        }
+        /// <summary>
+        /// The reset after a run: controls back on, progress cleared, abort flag cleared.
+        /// </summary>
+        void CleanUp()
+        {
+            if (InvokeRequired)
+            {
+                Invoke(new MethodInvoker(CleanUp));
+                return;
+            }
+            setControlMethod(0);
+            ProcessBar.Value = 0;
+            lblStatus.Text = lblCurrentFolder.Text = lblCurrentMessage.Text = string.Empty;
+            blAbort = false;
+        }
+        /// <summary>
+        /// Shows that file num of srcMboxFiles is being converted.
+        /// </summary>
+        void ProcessEmail(int num)
+        {
+            if (InvokeRequired)
+            {
+                Invoke(new Action<int>(ProcessEmail), num);
+                return;
+            }
+            string strFile = srcMboxFiles[num].ToString();
+            ProcessBar.Maximum = srcMboxFiles.Count;
+            ProcessBar.Value = num + 1;
+            lblStatus.Text = "Converting " + (num + 1) + " of " + srcMboxFiles.Count;
+            lblCurrentFolder.Text = strFile.Substring(0, Math.Max(strFile.LastIndexOf('\\'), 0));
+            lblCurrentMessage.Text = strFileStatus;
+        }
+        /// <summary>
+        /// The path to start after a run: the output as given.
+        /// </summary>
+        string GetPublisherExportPath(string strOutputPath)
+        {
+            return strOutputPath;
+        }
+        /// <summary>
+        /// Lists every *.eml file below the source folder, a folder's files before its subfolders'.
+        /// </summary>
+        void ListSourceFiles()
+        {
+            strSourceDirectory = txtSourcePath.Text.Replace(Path.DirectorySeparatorChar, '\\');
+            srcMboxFiles.Clear();
+            AddSourceFiles(strSourceDirectory);
+            dgvSourceFiles.Rows.Clear();
+            foreach (string strFile in srcMboxFiles)
+                dgvSourceFiles.Rows.Add(strFile);
+        }
+        void AddSourceFiles(string strFolder)
+        {
+            if (!Directory.Exists(strFolder))
+                return;
+            string[] strFiles = Directory.GetFiles(strFolder, "*.eml");
+            string[] strFolders = Directory.GetDirectories(strFolder);
+            Array.Sort(strFiles);
+            Array.Sort(strFolders);
+            foreach (string strFile in strFiles)
+                srcMboxFiles.Add(strFolder + @"\" + Path.GetFileName(strFile));
+            foreach (string strSubFolder in strFolders)
+                AddSourceFiles(strFolder + @"\" + Path.GetFileName(strSubFolder));
+        }
+        private void btnBrowseSource_Click(object sender, EventArgs e)
+        {
+            if (fbdMainControl.ShowDialog() == DialogResult.OK)
+            {
+                txtSourcePath.Text = fbdMainControl.SelectedPath.Replace(Path.DirectorySeparatorChar, '\\');
+                ListSourceFiles();
+            }
+        }
+        /// <summary>
+        /// NSF and PST (options 0 and 1) are written to one file; the others to a folder.
+        /// </summary>
+        private void btnBrowseDestination_Click(object sender, EventArgs e)
+        {
+            if (cboConvertOption.SelectedIndex < 2)
+            {
+                if (sfdMainControl.ShowDialog() == DialogResult.OK)
+                    txtEMCFilePath.Text = sfdMainControl.FileName.Replace(Path.DirectorySeparatorChar, '\\');
+            }
+            else if (fbdMainControl.ShowDialog() == DialogResult.OK)
+                txtEMCFilePath.Text = fbdMainControl.SelectedPath.Replace(Path.DirectorySeparatorChar, '\\');
+        }
+        /// <summary>
+        /// Starts the chosen option's conversion on the worker thread. The demo edition starts it
+        /// from picDemoInfo, since it hides cmdOK.
+        /// </summary>
+        private void cmdOK_Click(object sender, EventArgs e)
+        {
+            ThreadStart[] runs = { ConvertMultiplePSTtoNSF, ConvertMultiplePSTtoPST, ProcessMboxFilesToHTML, ProcessMboxFilesToPST,
+                ProcessMboxFilesToPST, DoConversionWork, ProcessMboxFilesToMBOX, ProcessMboxFilesToEML, DoConversionWork,
+                ProcessMboxFilesToMSG, ProcessMboxFilesToLotusNotes, ProcessMboxFilesToPDF };
+            ListSourceFiles();
+            iAttachmentOption = cboConvertOption.SelectedIndex;
+            setControlMethod(-1);
+            BackgroundWorkerthreadFileSize = new Thread(runs[iAttachmentOption]);
+            BackgroundWorkerthreadFileSize.Start();
+        }
+        /// <summary>
+        /// Cancel closes the window; during a run, closing aborts the run instead.
+        /// </summary>
+        private void btnCancel_Click(object sender, EventArgs e)
+        {
+            this.Close();
+        }
+        /// <summary>
+        /// A close during a run aborts it and keeps the window open until the run ends.
+        /// </summary>
+        private void frmMainControl_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            if (BackgroundWorkerthreadFileSize != null && BackgroundWorkerthreadFileSize.IsAlive)
+            {
+                blAbort = true;
+                e.Cancel = true;
+            }
+        }
         /// <summary>
         /// Builds a message name from the pattern chosen by intForm. Any intForm outside 0 to 10
         /// returns an empty string.
         /// </summary>
-        string newFileName_Tag(MailMessage msg, int intMessageCount, string strMboxFileName)
+        string GetFileName(MailMessage msg, int intMessageCount, string strMboxFileName)
         {
             string strOutput = string.Empty;
             string strSubject = string.Empty;
@@ -362,7 +518,7 @@ namespace QuadeRio
                 {
                     string strMsg = "Lotus Notes client is not installed on this machine." + "\n" + "Convert to NSF option is not possible without having the client installed and a user id created.";
                     DialogResult dRes = TopMostMessageBox.Show(strMsg, strMessageBoxCaption, MessageBoxButtons.OK);
-                    btnCancel_Click();
+                    CleanUp();
                     return;
                 }
 
@@ -391,7 +547,7 @@ namespace QuadeRio
                     string strMsg = "Conversion failed";
                     strMsg += "\n" + @"Error while trying to create very first NSF File";
                     DialogResult dRes = TopMostMessageBox.Show(strMsg, strMessageBoxCaption, MessageBoxButtons.OK);
-                    btnCancel_Click();
+                    CleanUp();
                     return;
                 }
 
@@ -496,7 +652,7 @@ namespace QuadeRio
                 }
 
 
-                btnCancel_Click();
+                CleanUp();
                 TopMostMessageBox.Show(strMsg1, strMessageBoxCaption);
                 if (blDemo == true)
                 {
@@ -513,7 +669,7 @@ namespace QuadeRio
                 // ends normally.
                 try
                 {
-                    Process.Start(Convert_SPECIALFOLDER(txtEMCFilePath.Text.Trim()));
+                    Process.Start(GetPublisherExportPath(txtEMCFilePath.Text.Trim()));
                 }
                 catch
                 {
@@ -522,7 +678,7 @@ namespace QuadeRio
             catch (Exception ex)
             {
                 DialogResult dRes = MessageBox.Show(ex.Message);
-                btnCancel_Click();
+                CleanUp();
             }
         }
         void ConvertMultiplePSTtoPST()
@@ -630,7 +786,7 @@ namespace QuadeRio
                     strOutputFilePath = strOutputFilePath.Remove(sourcelength + 1);
                 }
 
-                btnCancel_Click();
+                CleanUp();
                 DialogResult dRes = TopMostMessageBox.Show(strMsg, strMessageBoxCaption);
                 if (blDemo == true)
                 {
@@ -646,7 +802,7 @@ namespace QuadeRio
 
                 try
                 {
-                    Process.Start(Convert_SPECIALFOLDER(txtEMCFilePath.Text.Trim()));
+                    Process.Start(GetPublisherExportPath(txtEMCFilePath.Text.Trim()));
                 }
                 catch
                 {
@@ -655,7 +811,7 @@ namespace QuadeRio
             catch (Exception ex)
             {
                 DialogResult dRes = MessageBox.Show(ex.Message);
-                btnCancel_Click();
+                CleanUp();
             }
         }
         #endregion
