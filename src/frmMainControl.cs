@@ -278,10 +278,12 @@ namespace QuadeRio
         }
         void AddSourceFiles(string strFolder)
         {
-            if (!Directory.Exists(strFolder))
+            // Mono resolves a relative path with '\\' in file names but not in folder look-ups.
+            string strLookUp = strFolder.Replace('\\', Path.DirectorySeparatorChar);
+            if (!Directory.Exists(strLookUp))
                 return;
-            string[] strFiles = Directory.GetFiles(strFolder, "*.eml");
-            string[] strFolders = Directory.GetDirectories(strFolder);
+            string[] strFiles = Directory.GetFiles(strLookUp, "*.eml");
+            string[] strFolders = Directory.GetDirectories(strLookUp);
             Array.Sort(strFiles);
             Array.Sort(strFolders);
             foreach (string strFile in strFiles)

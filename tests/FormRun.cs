@@ -33,6 +33,23 @@ namespace QuadeRio.Tests
             return root;
         }
 
+        /// <summary>
+        /// Each entry is a file under the folder, "|", and a text it must hold (or, after "!",
+        /// must not hold).
+        /// </summary>
+        public static void AssertHolds(string folder, string[] entries)
+        {
+            foreach (string entry in entries)
+            {
+                string[] parts = entry.Split('|');
+                string text = File.ReadAllText(Path.Combine(folder, parts[0]), System.Text.Encoding.GetEncoding(28591));
+                if (parts[1].StartsWith("!"))
+                    Assert.DoesNotContain(parts[1].Substring(1), text);
+                else
+                    Assert.Contains(parts[1], text);
+            }
+        }
+
         public static frmMainControl Open(bool blDemo = true, bool blProfessionalEd = false)
         {
             frmMainControl frm = Program.CreateMainForm();

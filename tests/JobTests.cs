@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text;
 using System.Windows.Forms;
 using Xunit;
 
@@ -34,10 +33,7 @@ namespace QuadeRio.Tests
             }
         }
 
-        /// <summary>
-        /// Each entry is a file under the destination, "|", and a text it must hold (or, after
-        /// "!", must not hold).
-        /// </summary>
+        /// <summary>Each entry: a file under the destination and a text it holds (see FormRun.AssertHolds).</summary>
         [Theory]
         [InlineData(0, "x.nsf|Subject: Hello from Alice", "x.nsf|Recipient: Bob Example", "x.nsf|CopyTo: Carol", "x.nsf|From: \"Alice Example\" <alice@example.com>",
             "x.nsf|Body (text/html;charset=UTF-8): <html><body><p>Hi Bob", "x.nsf|Folder: Mail\n", "x.nsf|Subject: Report attached", "x.nsf|Attachments: report.txt\nFolder: Mail\\Sub\n")]
@@ -65,15 +61,7 @@ namespace QuadeRio.Tests
                 List<string> boxes = frm.Choose(Path.Combine(root, "Mail"), destination, option).PressAndWait("cmdOK");
 
                 Assert.Matches("^Conversion (Process Complete|is complete)", boxes.Single());
-                foreach (string entry in expected)
-                {
-                    string[] parts = entry.Split('|');
-                    string text = File.ReadAllText(Path.Combine(root, "Out", parts[0]), Encoding.GetEncoding(28591));
-                    if (parts[1].StartsWith("!"))
-                        Assert.DoesNotContain(parts[1].Substring(1), text);
-                    else
-                        Assert.Contains(parts[1], text);
-                }
+                FormRun.AssertHolds(Path.Combine(root, "Out"), expected);
             }
         }
 
