@@ -307,10 +307,10 @@ namespace QuadeRio
             if (cboConvertOption.SelectedIndex < 2)
             {
                 if (sfdMainControl.ShowDialog() == DialogResult.OK)
-                    txtEMCFilePath.Text = sfdMainControl.FileName.Replace(Path.DirectorySeparatorChar, '\\');
+                    txtEMCFilePath.Text = sfdMainControl.FileName;
             }
             else if (fbdMainControl.ShowDialog() == DialogResult.OK)
-                txtEMCFilePath.Text = fbdMainControl.SelectedPath.Replace(Path.DirectorySeparatorChar, '\\');
+                txtEMCFilePath.Text = fbdMainControl.SelectedPath;
         }
         /// <summary>
         /// Starts the chosen option's conversion on the worker thread. The demo edition starts it
