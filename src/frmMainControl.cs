@@ -182,7 +182,7 @@ namespace QuadeRio
 
             // The default output is on the desktop, named after the timestamp, with the .nsf
             // extension.
-            txtEMCFilePath.Text = txtEMCFilePath.Text + @"\" + strTmpFileName + ".nsf";
+            txtEMCFilePath.Text = txtEMCFilePath.Text + Path.DirectorySeparatorChar + strTmpFileName + ".nsf";
 
             //For professional Edition 
             if (blProfessionalEd == false)

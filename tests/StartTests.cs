@@ -12,7 +12,7 @@ namespace QuadeRio.Tests
             using (frmMainControl frm = FormRun.Open())
             {
                 string desktop = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
-                Assert.Matches("^" + desktop + @"\\eMClient_Wizard_\d{4}-\d\d-\d\d-(AM|PM)-\d\d-\d\d-\d\d\.nsf$", frm.Get<TextBox>("txtEMCFilePath").Text);
+                Assert.Matches("^" + desktop + System.Text.RegularExpressions.Regex.Escape(System.IO.Path.DirectorySeparatorChar.ToString()) + @"eMClient_Wizard_\d{4}-\d\d-\d\d-(AM|PM)-\d\d-\d\d-\d\d\.nsf$", frm.Get<TextBox>("txtEMCFilePath").Text);
                 Assert.Equal(new[] { "Lotus Notes (NSF)", "Outlook (PST)", "MSG", "EML" }, System.Linq.Enumerable.Cast<string>(frm.Get<ComboBox>("cboConvertOption").Items));
                 Assert.Equal(0, frm.Get<ComboBox>("cboConvertOption").SelectedIndex);
                 Assert.False(frm.Get<ComboBox>("cboMayiMessageType").Enabled);
