@@ -212,35 +212,35 @@ namespace QuadeRio
 
                                         try
                                         {
-                                            if (msg_TMP1.From.ToString().Length > 0) MHTML_mailInfo += @"<b>From: </b>" + msg_TMP1.From.ToString() + @"<br>";
+                                            if (msg_TMP1.From.ToString().Length > 0) MHTML_mailInfo += @"<b>From: </b>" + System.Net.WebUtility.HtmlEncode(msg_TMP1.From.ToString()) + @"<br>";
                                         }
                                         catch { }
 
                                         try
                                         {
-                                            if (msg_TMP1.To.ToString().Length > 0) MHTML_mailInfo += @"<b>To: </b>" + msg_TMP1.To.ToString() + @"<br>";
+                                            if (msg_TMP1.To.ToString().Length > 0) MHTML_mailInfo += @"<b>To: </b>" + System.Net.WebUtility.HtmlEncode(msg_TMP1.To.ToString()) + @"<br>";
                                         }
                                         catch { }
 
                                         try
                                         {
-                                            if (msg_TMP1.CC.Count > 0) MHTML_mailInfo += @"<b>CC: </b>" + msg_TMP1.CC.ToString() + @"<br>";
+                                            if (msg_TMP1.CC.Count > 0) MHTML_mailInfo += @"<b>CC: </b>" + System.Net.WebUtility.HtmlEncode(msg_TMP1.CC.ToString()) + @"<br>";
                                         }
                                         catch { }
 
                                         try
                                         {
-                                            if (msg_TMP1.Bcc.Count > 0) MHTML_mailInfo += @"<b>Bcc: </b>" + msg_TMP1.Bcc.ToString() + @"<br>";
+                                            if (msg_TMP1.Bcc.Count > 0) MHTML_mailInfo += @"<b>Bcc: </b>" + System.Net.WebUtility.HtmlEncode(msg_TMP1.Bcc.ToString()) + @"<br>";
                                         }
                                         catch { }
 
                                         try
                                         {
-                                            if (msg_TMP1.Subject.ToString().Length > 0) MHTML_mailInfo += @"<b>Subject: </b>" + msg_TMP1.Subject.ToString() + @"<br>";
+                                            if (msg_TMP1.Subject.ToString().Length > 0) MHTML_mailInfo += @"<b>Subject: </b>" + System.Net.WebUtility.HtmlEncode(msg_TMP1.Subject.ToString()) + @"<br>";
                                         }
                                         catch { }
 
-                                        if (str_attachments.Length > 0) MHTML_mailInfo += @"<b>Attachments: </b>" + str_attachments.ToString() + @"<br>";
+                                        if (str_attachments.Length > 0) MHTML_mailInfo += @"<b>Attachments: </b>" + System.Net.WebUtility.HtmlEncode(str_attachments.ToString()) + @"<br>";
                                         MHTML_mailInfo += @" </span>";
 
                                         //Convert email content to string
@@ -250,7 +250,7 @@ namespace QuadeRio
 
                                         System.IO.File.WriteAllBytes(strHTML_path_TMP1, System.Text.Encoding.UTF8.GetBytes(strContent1));
                                     }
-                                    catch { }
+                                    catch (Exception ex) { TopMostMessageBox.Show(strTreePath + "\n" + ex.Message, strMessageBoxCaption); }
                                 }
                             }
                             else //Save as PDF, EML
@@ -349,37 +349,37 @@ namespace QuadeRio
 
                                                 try
                                                 {
-                                                    if (msg_TMP1.From.ToString().Length > 0) MHTML_mailInfo += @"<b>From: </b>" + msg_TMP1.From.ToString() + @"<br>";
+                                                    if (msg_TMP1.From.ToString().Length > 0) MHTML_mailInfo += @"<b>From: </b>" + System.Net.WebUtility.HtmlEncode(msg_TMP1.From.ToString()) + @"<br>";
                                                 }
                                                 catch { }
 
                                                 try
                                                 {
-                                                    if (msg_TMP1.To.ToString().Length > 0) MHTML_mailInfo += @"<b>To: </b>" + msg_TMP1.To.ToString() + @"<br>";
+                                                    if (msg_TMP1.To.ToString().Length > 0) MHTML_mailInfo += @"<b>To: </b>" + System.Net.WebUtility.HtmlEncode(msg_TMP1.To.ToString()) + @"<br>";
                                                 }
                                                 catch { }
 
                                                 try
                                                 {
-                                                    if (msg_TMP1.CC.Count > 0) MHTML_mailInfo += @"<b>CC: </b>" + msg_TMP1.CC.ToString() + @"<br>";
+                                                    if (msg_TMP1.CC.Count > 0) MHTML_mailInfo += @"<b>CC: </b>" + System.Net.WebUtility.HtmlEncode(msg_TMP1.CC.ToString()) + @"<br>";
                                                 }
                                                 catch { }
 
                                                 try
                                                 {
-                                                    if (msg_TMP1.Bcc.Count > 0) MHTML_mailInfo += @"<b>Bcc: </b>" + msg_TMP1.Bcc.ToString() + @"<br>";
+                                                    if (msg_TMP1.Bcc.Count > 0) MHTML_mailInfo += @"<b>Bcc: </b>" + System.Net.WebUtility.HtmlEncode(msg_TMP1.Bcc.ToString()) + @"<br>";
                                                 }
                                                 catch { }
 
                                                 try
                                                 {
-                                                    if (msg_TMP1.Subject.ToString().Length > 0) MHTML_mailInfo += @"<b>Subject: </b>" + msg_TMP1.Subject.ToString() + @"<br>";
+                                                    if (msg_TMP1.Subject.ToString().Length > 0) MHTML_mailInfo += @"<b>Subject: </b>" + System.Net.WebUtility.HtmlEncode(msg_TMP1.Subject.ToString()) + @"<br>";
                                                 }
                                                 catch { }
 
                                                 try
                                                 {
-                                                    if (str_attachments.Length > 0) MHTML_mailInfo += @"<b>Attachments: </b>" + str_attachments.ToString() + @"<br>";
+                                                    if (str_attachments.Length > 0) MHTML_mailInfo += @"<b>Attachments: </b>" + System.Net.WebUtility.HtmlEncode(str_attachments.ToString()) + @"<br>";
                                                 }
                                                 catch { }
                                                 MHTML_mailInfo += @" </span>";
@@ -467,6 +467,7 @@ namespace QuadeRio
                                                     {
                                                         if (fileName != null)
                                                         {
+                                                            fileName = Path.GetFileName(fileName.Replace('\\', '/'));
                                                             attachment_TMP1.Save(folderPath + @"\" + fileName);
                                                             string strFilePamAttachment = folderPath + @"\" + fileName;
 
@@ -497,7 +498,7 @@ namespace QuadeRio
 
                                                 if (File.Exists(strHTML_path_TMP1)) File.Delete(strHTML_path_TMP1);
                                             }
-                                            catch { }
+                                            catch (Exception ex) { TopMostMessageBox.Show(strTreePath + "\n" + ex.Message, strMessageBoxCaption); }
                                         }
                                         else //It is not PDF
                                         {
@@ -530,6 +531,7 @@ namespace QuadeRio
                                                         if (attachment_TMP1.LongFileName != null) attName = attachment_TMP1.LongFileName;
                                                         else if (attachment_TMP1.DisplayName != null) attName = attachment_TMP1.DisplayName;
                                                         else if (attachment_TMP1.FileName != null) attName = attachment_TMP1.FileName;
+                                                        attName = Path.GetFileName(attName.Replace('\\', '/'));
 
                                                         string strFileTIFFFolderPath1 = folderPath + @"\Images_of_Attachments\";
 
@@ -573,37 +575,37 @@ namespace QuadeRio
 
                                                     try
                                                     {
-                                                        if (msg_TMP1.From.ToString().Length > 0) strContent1 += @"<b>From: </b>" + msg_TMP1.From.ToString() + @"<br>";
+                                                        if (msg_TMP1.From.ToString().Length > 0) strContent1 += @"<b>From: </b>" + System.Net.WebUtility.HtmlEncode(msg_TMP1.From.ToString()) + @"<br>";
                                                     }
                                                     catch { }
 
                                                     try
                                                     {
-                                                        if (msg_TMP1.To.ToString().Length > 0) strContent1 += @"<b>To: </b>" + msg_TMP1.To.ToString() + @"<br>";
+                                                        if (msg_TMP1.To.ToString().Length > 0) strContent1 += @"<b>To: </b>" + System.Net.WebUtility.HtmlEncode(msg_TMP1.To.ToString()) + @"<br>";
                                                     }
                                                     catch { }
 
                                                     try
                                                     {
-                                                        if (msg_TMP1.CC.Count > 0) strContent1 += @"<b>CC: </b>" + msg_TMP1.CC.ToString() + @"<br>";
+                                                        if (msg_TMP1.CC.Count > 0) strContent1 += @"<b>CC: </b>" + System.Net.WebUtility.HtmlEncode(msg_TMP1.CC.ToString()) + @"<br>";
                                                     }
                                                     catch { }
 
                                                     try
                                                     {
-                                                        if (msg_TMP1.Bcc.Count > 0) strContent1 += @"<b>Bcc: </b>" + msg_TMP1.Bcc.ToString() + @"<br>";
+                                                        if (msg_TMP1.Bcc.Count > 0) strContent1 += @"<b>Bcc: </b>" + System.Net.WebUtility.HtmlEncode(msg_TMP1.Bcc.ToString()) + @"<br>";
                                                     }
                                                     catch { }
 
                                                     try
                                                     {
-                                                        if (msg_TMP1.Subject.ToString().Length > 0) strContent1 += @"<b>Subject: </b>" + msg_TMP1.Subject.ToString() + @"<br>";
+                                                        if (msg_TMP1.Subject.ToString().Length > 0) strContent1 += @"<b>Subject: </b>" + System.Net.WebUtility.HtmlEncode(msg_TMP1.Subject.ToString()) + @"<br>";
                                                     }
                                                     catch { }
 
                                                     try
                                                     {
-                                                        if (str_attachments.Length > 0) strContent1 += @"<b>Attachments: </b>" + str_attachments.ToString() + @"<br>";
+                                                        if (str_attachments.Length > 0) strContent1 += @"<b>Attachments: </b>" + System.Net.WebUtility.HtmlEncode(str_attachments.ToString()) + @"<br>";
                                                     }
                                                     catch { }
                                                     strContent1 += @" </span>";
@@ -649,7 +651,7 @@ namespace QuadeRio
 
                                                     if (File.Exists(strHTML_path_TMP1)) File.Delete(strHTML_path_TMP1);
                                                 }
-                                                catch { }
+                                                catch (Exception ex) { TopMostMessageBox.Show(strTreePath + "\n" + ex.Message, strMessageBoxCaption); }
                                             }
                                             else //Not TIFF
                                             {
@@ -682,6 +684,7 @@ namespace QuadeRio
                                                             if (attachment_TMP1.LongFileName != null) attName = attachment_TMP1.LongFileName;
                                                             else if (attachment_TMP1.DisplayName != null) attName = attachment_TMP1.DisplayName;
                                                             else if (attachment_TMP1.FileName != null) attName = attachment_TMP1.FileName;
+                                                            attName = Path.GetFileName(attName.Replace('\\', '/'));
 
                                                             string strFileDOCFolderPath1 = folderPath + @"\Images_of_Attachments\";
 
@@ -725,37 +728,37 @@ namespace QuadeRio
 
                                                         try
                                                         {
-                                                            if (msg_TMP1.From.ToString().Length > 0) strContent1 += @"<b>From: </b>" + msg_TMP1.From.ToString() + @"<br>";
+                                                            if (msg_TMP1.From.ToString().Length > 0) strContent1 += @"<b>From: </b>" + System.Net.WebUtility.HtmlEncode(msg_TMP1.From.ToString()) + @"<br>";
                                                         }
                                                         catch { }
 
                                                         try
                                                         {
-                                                            if (msg_TMP1.To.ToString().Length > 0) strContent1 += @"<b>To: </b>" + msg_TMP1.To.ToString() + @"<br>";
+                                                            if (msg_TMP1.To.ToString().Length > 0) strContent1 += @"<b>To: </b>" + System.Net.WebUtility.HtmlEncode(msg_TMP1.To.ToString()) + @"<br>";
                                                         }
                                                         catch { }
 
                                                         try
                                                         {
-                                                            if (msg_TMP1.CC.Count > 0) strContent1 += @"<b>CC: </b>" + msg_TMP1.CC.ToString() + @"<br>";
+                                                            if (msg_TMP1.CC.Count > 0) strContent1 += @"<b>CC: </b>" + System.Net.WebUtility.HtmlEncode(msg_TMP1.CC.ToString()) + @"<br>";
                                                         }
                                                         catch { }
 
                                                         try
                                                         {
-                                                            if (msg_TMP1.Bcc.Count > 0) strContent1 += @"<b>Bcc: </b>" + msg_TMP1.Bcc.ToString() + @"<br>";
+                                                            if (msg_TMP1.Bcc.Count > 0) strContent1 += @"<b>Bcc: </b>" + System.Net.WebUtility.HtmlEncode(msg_TMP1.Bcc.ToString()) + @"<br>";
                                                         }
                                                         catch { }
 
                                                         try
                                                         {
-                                                            if (msg_TMP1.Subject.ToString().Length > 0) strContent1 += @"<b>Subject: </b>" + msg_TMP1.Subject.ToString() + @"<br>";
+                                                            if (msg_TMP1.Subject.ToString().Length > 0) strContent1 += @"<b>Subject: </b>" + System.Net.WebUtility.HtmlEncode(msg_TMP1.Subject.ToString()) + @"<br>";
                                                         }
                                                         catch { }
 
                                                         try
                                                         {
-                                                            if (str_attachments.Length > 0) strContent1 += @"<b>Attachments: </b>" + str_attachments.ToString() + @"<br>";
+                                                            if (str_attachments.Length > 0) strContent1 += @"<b>Attachments: </b>" + System.Net.WebUtility.HtmlEncode(str_attachments.ToString()) + @"<br>";
                                                         }
                                                         catch { }
                                                         strContent1 += @" </span>";
@@ -798,7 +801,7 @@ namespace QuadeRio
 
                                                         if (File.Exists(strHTML_path_TMP1)) File.Delete(strHTML_path_TMP1);
                                                     }
-                                                    catch { }
+                                                    catch (Exception ex) { TopMostMessageBox.Show(strTreePath + "\n" + ex.Message, strMessageBoxCaption); }
                                                 }
                                                 //Save as RTF
                                                 else if (iSavingType == 8)
@@ -829,6 +832,7 @@ namespace QuadeRio
                                                             if (attachment_TMP1.LongFileName != null) attName = attachment_TMP1.LongFileName;
                                                             else if (attachment_TMP1.DisplayName != null) attName = attachment_TMP1.DisplayName;
                                                             else if (attachment_TMP1.FileName != null) attName = attachment_TMP1.FileName;
+                                                            attName = Path.GetFileName(attName.Replace('\\', '/'));
 
                                                             string strFileRTFFolderPath1 = folderPath + @"\Images_of_Attachments\";
 
@@ -872,37 +876,37 @@ namespace QuadeRio
 
                                                         try
                                                         {
-                                                            if (msg_TMP1.From.ToString().Length > 0) strContent1 += @"<b>From: </b>" + msg_TMP1.From.ToString() + @"<br>";
+                                                            if (msg_TMP1.From.ToString().Length > 0) strContent1 += @"<b>From: </b>" + System.Net.WebUtility.HtmlEncode(msg_TMP1.From.ToString()) + @"<br>";
                                                         }
                                                         catch { }
 
                                                         try
                                                         {
-                                                            if (msg_TMP1.To.ToString().Length > 0) strContent1 += @"<b>To: </b>" + msg_TMP1.To.ToString() + @"<br>";
+                                                            if (msg_TMP1.To.ToString().Length > 0) strContent1 += @"<b>To: </b>" + System.Net.WebUtility.HtmlEncode(msg_TMP1.To.ToString()) + @"<br>";
                                                         }
                                                         catch { }
 
                                                         try
                                                         {
-                                                            if (msg_TMP1.CC.Count > 0) strContent1 += @"<b>CC: </b>" + msg_TMP1.CC.ToString() + @"<br>";
+                                                            if (msg_TMP1.CC.Count > 0) strContent1 += @"<b>CC: </b>" + System.Net.WebUtility.HtmlEncode(msg_TMP1.CC.ToString()) + @"<br>";
                                                         }
                                                         catch { }
 
                                                         try
                                                         {
-                                                            if (msg_TMP1.Bcc.Count > 0) strContent1 += @"<b>Bcc: </b>" + msg_TMP1.Bcc.ToString() + @"<br>";
+                                                            if (msg_TMP1.Bcc.Count > 0) strContent1 += @"<b>Bcc: </b>" + System.Net.WebUtility.HtmlEncode(msg_TMP1.Bcc.ToString()) + @"<br>";
                                                         }
                                                         catch { }
 
                                                         try
                                                         {
-                                                            if (msg_TMP1.Subject.ToString().Length > 0) strContent1 += @"<b>Subject: </b>" + msg_TMP1.Subject.ToString() + @"<br>";
+                                                            if (msg_TMP1.Subject.ToString().Length > 0) strContent1 += @"<b>Subject: </b>" + System.Net.WebUtility.HtmlEncode(msg_TMP1.Subject.ToString()) + @"<br>";
                                                         }
                                                         catch { }
 
                                                         try
                                                         {
-                                                            if (str_attachments.Length > 0) strContent1 += @"<b>Attachments: </b>" + str_attachments.ToString() + @"<br>";
+                                                            if (str_attachments.Length > 0) strContent1 += @"<b>Attachments: </b>" + System.Net.WebUtility.HtmlEncode(str_attachments.ToString()) + @"<br>";
                                                         }
                                                         catch { }
                                                         strContent1 += @" </span>";
@@ -945,7 +949,7 @@ namespace QuadeRio
 
                                                         if (File.Exists(strHTML_path_TMP1)) File.Delete(strHTML_path_TMP1);
                                                     }
-                                                    catch { }
+                                                    catch (Exception ex) { TopMostMessageBox.Show(strTreePath + "\n" + ex.Message, strMessageBoxCaption); }
                                                 }
                                                 //Save into Domino (NSF)
                                                 else if (iSavingType == 10)
@@ -979,8 +983,8 @@ namespace QuadeRio
                                                                 {
                                                                     try
                                                                     {
-                                                                        attEach.Save(strTMP_Path_email + attEach.ContentType.Name);
-                                                                        int trackItemList = em_TMP.Add(strTMP_Path_email + attEach.ContentType.Name);
+                                                                        attEach.Save(strTMP_Path_email + Path.GetFileName(attEach.ContentType.Name.Replace('\\', '/')));
+                                                                        int trackItemList = em_TMP.Add(strTMP_Path_email + Path.GetFileName(attEach.ContentType.Name.Replace('\\', '/')));
                                                                     }
                                                                     catch { }
                                                                 }
@@ -1064,7 +1068,7 @@ namespace QuadeRio
                                                                 {
                                                                     try
                                                                     {
-                                                                        string strAttachPath = strTMP_Path_email + attEach.Name;
+                                                                        string strAttachPath = strTMP_Path_email + Path.GetFileName(attEach.Name.Replace('\\', '/'));
                                                                         attEach.Save(strAttachPath);
 
                                                                         int trackItem = em_TMP.Add(strAttachPath);
@@ -1099,7 +1103,7 @@ namespace QuadeRio
                                                             File.Delete(strTMP_EML_Path);
                                                         }
                                                     }
-                                                    catch { }
+                                                    catch (Exception ex) { TopMostMessageBox.Show(strTreePath + "\n" + ex.Message, strMessageBoxCaption); }
                                                 }
                                             }
                                         }
@@ -1109,9 +1113,9 @@ namespace QuadeRio
                         }
                     }
                 }
-                catch
+                catch (Exception ex)
                 {
-
+                    TopMostMessageBox.Show(strTreePath + "\n" + ex.Message, strMessageBoxCaption);
                 }
             }
             catch

@@ -1065,8 +1065,7 @@ namespace QuadeRio
                 if (mBoxreader_Write != null)
                 {
                     // mBoxreader_Write is a form field, not a local. It is disposed once after all
-                    // files, not per file. It is not released here if an exception reaches the
-                    // outer catch.
+                    // files, not per file, or in the outer catch when an exception reaches it.
                     mBoxreader_Write.Dispose();
                     // Set to null so a later null check sees no open writer.
                     mBoxreader_Write = null;
@@ -1102,8 +1101,10 @@ namespace QuadeRio
             }
             catch (System.Exception ex)
             {
-                // Only the message is shown; mBoxreader_Write, CleanUp and the summary are left
-                // untouched on this path.
+                // The writer is released; only the message is shown, and CleanUp and the summary
+                // are left untouched on this path.
+                if (mBoxreader_Write != null) mBoxreader_Write.Dispose();
+                mBoxreader_Write = null;
                 System.Windows.Forms.DialogResult res = MessageBox.Show(ex.Message);
             }
         }

@@ -120,6 +120,7 @@ namespace QuadeRio
             //Get a length of space character into used font:
             TextSize = g.MeasureString(" ", this.Font);
             double wSpèace = TextSize.Width;
+            g.Dispose();
 
             //Centering:
             string sTmp = " ";
@@ -685,10 +686,11 @@ namespace QuadeRio
         }
         void ConvertMultiplePSTtoPST()
         {
+            Aspose.Email.Outlook.Pst.PersonalStorage pst = null;
             try
             {
                 // Creates the PST in Unicode format at the path typed in the destination box.
-                Aspose.Email.Outlook.Pst.PersonalStorage pst = PersonalStorage.Create(txtEMCFilePath.Text.Trim(), Aspose.Email.Outlook.Pst.FileFormatVersion.Unicode);
+                pst = PersonalStorage.Create(txtEMCFilePath.Text.Trim(), Aspose.Email.Outlook.Pst.FileFormatVersion.Unicode);
                 // The PST display name comes from the save dialog's FileName, which
                 // Application_Load sets to the timestamped name without an extension.
                 pst.Store.ChangeDisplayName(sfdMainControl.FileName);
@@ -713,11 +715,13 @@ namespace QuadeRio
                     if (NIndex != -1)
                     {
                         strFolderName = strSourceDirectory.ToString().Substring(NIndex + 1);
-                        // This runs again for every file. When creating the named folder throws,
-                        // the top of the personal folders is used instead.
+                        // This runs again for every file: the folder made for the first file is
+                        // reused. When creating the named folder throws, the top of the personal
+                        // folders is used instead.
                         try
                         {
-                            fi = pst.CreatePredefinedFolder(strFolderName, Aspose.Email.Outlook.Pst.StandardIpmFolder.TopOfPersonalFolder);
+                            fi = pst.GetPredefinedFolder(Aspose.Email.Outlook.Pst.StandardIpmFolder.TopOfPersonalFolder).GetSubFolder(strFolderName)
+                                ?? pst.CreatePredefinedFolder(strFolderName, Aspose.Email.Outlook.Pst.StandardIpmFolder.TopOfPersonalFolder);
                         }
                         catch
                         {
@@ -728,7 +732,8 @@ namespace QuadeRio
                     {
                         // Only reached when the source path holds no backslash; a fixed folder
                         // name is used then.
-                        fi = pst.CreatePredefinedFolder("Lotus_" + "Outlook_PST", Aspose.Email.Outlook.Pst.StandardIpmFolder.TopOfPersonalFolder);
+                        fi = pst.GetPredefinedFolder(Aspose.Email.Outlook.Pst.StandardIpmFolder.TopOfPersonalFolder).GetSubFolder("Lotus_" + "Outlook_PST")
+                            ?? pst.CreatePredefinedFolder("Lotus_" + "Outlook_PST", Aspose.Email.Outlook.Pst.StandardIpmFolder.TopOfPersonalFolder);
                     }
 
                     // Path below the source folder, including the file name. Example: source
@@ -812,6 +817,7 @@ namespace QuadeRio
             }
             catch (Exception ex)
             {
+                if (pst != null) pst.Dispose();
                 DialogResult dRes = MessageBox.Show(ex.Message);
                 CleanUp();
             }

@@ -41,7 +41,7 @@ namespace QuadeRio.Tests
         [InlineData(2, "Mail/a.msg|\u00d0\u00cf\u0011\u00e0", "Mail/Sub/b.msg|\u00d0\u00cf\u0011\u00e0")]
         [InlineData(3, "Mail/a.eml|Subject: Hello from Alice", "Mail/Sub/b.eml|filename=\"report.txt\"")]
         [InlineData(4, "Mail/a.eml|Subject: Hello from Alice", "Mail/Sub/b.eml|filename=\"report.txt\"")]
-        [InlineData(5, "Mail/a.html|<b>From: </b>\"Alice Example\" <alice@example.com><br><b>To: </b>", "Mail/a.html|<b>Subject: </b>Hello from Alice<br> </span><html>",
+        [InlineData(5, "Mail/a.html|<b>From: </b>&quot;Alice Example&quot; &lt;alice@example.com&gt;<br><b>To: </b>", "Mail/a.html|<b>Subject: </b>Hello from Alice<br> </span><html>",
             "Mail/Sub/b.html|<b>Attachments: </b>report.txt,<br>", "Mail/a.html|!Content-Type")]
         [InlineData(6, "Mail/Mail.mbox|From alice@example.com Thu Mar 5 09:05:07 2009\n", "Mail/Mail.mbox|!Report attached",
             "Mail/Sub/Sub.mbox|Subject: Report attached", "Mail/Sub/Sub.mbox|!Hello from Alice")]
@@ -50,7 +50,7 @@ namespace QuadeRio.Tests
         [InlineData(9, "Mail/a.tiff|II*", "Mail/Sub/b.tiff|II*", "Mail/Sub/Images_of_Attachments/report.txt|Report body line.")]
         [InlineData(10, "Mail/a.doc|{\\rtf1", "Mail/a.doc|Subject: Hello from Alice", "Mail/Sub/b.doc|Attachments: report.txt",
             "Mail/Sub/Images_of_Attachments/report.txt|Report body line.")]
-        [InlineData(11, "Mail/a.rtf|{\\rtf1", "Mail/a.rtf|Sent: 03/05/2009 09:05:07", "Mail/Sub/b.rtf|Here is the report.",
+        [InlineData(11, "Mail/a.rtf|{\\rtf1", "Mail/a.rtf|Sent: 03/05/2009 09:05:07\\par From: \"Alice Example\" <alice@example.com>", "Mail/Sub/b.rtf|Here is the report.",
             "Mail/Sub/Images_of_Attachments/report.txt|Report body line.")]
         public void EachOptionWritesItsOutput(int option, params string[] expected)
         {

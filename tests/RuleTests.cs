@@ -94,6 +94,22 @@ namespace QuadeRio.Tests
         }
 
         [Fact]
+        public void AMessageThatCantBeReadIsNamedInABoxAndTheRunGoesOn()
+        {
+            string root = FormRun.MakeMailTree();
+            File.WriteAllText(Path.Combine(root, "Mail", "Sub", "empty.eml"), "");
+            using (frmMainControl frm = FormRun.Open(false, false))
+            {
+                List<string> boxes = frm.Choose(Path.Combine(root, "Mail"), Path.Combine(root, "Out"), 3).PressAndWait("cmdOK");
+
+                Assert.Equal(2, boxes.Count);
+                Assert.StartsWith(root.Replace('/', '\\') + @"\Mail\Sub\empty.eml" + "\n", boxes[0]);
+                Assert.StartsWith("Conversion is complete.", boxes[1]);
+                Assert.True(File.Exists(Path.Combine(root, "Out", "Mail", "Sub", "b.eml")));
+            }
+        }
+
+        [Fact]
         public void AnExceptionInARunShowsItsMessageAndSkipsTheRemainingFiles()
         {
             string root = FormRun.MakeMailTree();
