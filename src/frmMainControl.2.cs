@@ -983,8 +983,9 @@ namespace QuadeRio
                                                                 {
                                                                     try
                                                                     {
-                                                                        attEach.Save(strTMP_Path_email + Path.GetFileName(attEach.ContentType.Name.Replace('\\', '/')));
-                                                                        int trackItemList = em_TMP.Add(strTMP_Path_email + Path.GetFileName(attEach.ContentType.Name.Replace('\\', '/')));
+                                                                        string strResourcePath = strTMP_Path_email + Path.GetFileName(attEach.ContentType.Name.Replace('\\', '/'));
+                                                                        attEach.Save(strResourcePath);
+                                                                        int trackItemList = em_TMP.Add(strResourcePath);
                                                                     }
                                                                     catch { }
                                                                 }
