@@ -104,7 +104,16 @@ namespace QuadeRio.Tests
             while (worker.IsAlive && DateTime.Now < end)
             {
                 Application.DoEvents();
-                foreach (Form box in Application.OpenForms.Cast<Form>().ToList())
+                List<Form> forms;
+                try
+                {
+                    forms = Application.OpenForms.Cast<Form>().ToList();
+                }
+                catch (InvalidOperationException)
+                {
+                    continue; // the worker thread opened a box meanwhile; look again
+                }
+                foreach (Form box in forms)
                 {
                     FieldInfo text = box.GetType().GetField("msgbox_text", Members);
                     if (text == null || !box.Visible || answered.Contains(box))
