@@ -11,13 +11,13 @@ namespace QuadeRio
 	/// </summary>
 	public partial class frmMainControl : System.Windows.Forms.Form
 	{
-        #region Export to PST File Format
+        #region Export to EML Format
         /// <summary>
         /// Walks srcMboxFiles in order and rebuilds each file's folder path under txtDestPath. It
         /// hands each file to ReadFolderStructure with 2 as the second argument, then reports the
         /// result and opens the destination.
         /// </summary>
-        private void ProcessMboxFilesToPST()
+        private void ProcessMboxFilesToEML()
 		{
 			try
 			{
@@ -193,12 +193,12 @@ namespace QuadeRio
 		}
         #endregion
 
-        #region Export to HTML Format
+        #region Export to MSG Format
         /// <summary>
-        /// Same flow as the PST export, but it passes 1 as the second argument to
+        /// Same flow as the EML export, but it passes 1 as the second argument to
         /// ReadFolderStructure.
         /// </summary>
-        private void ProcessMboxFilesToHTML()
+        private void ProcessMboxFilesToMSG()
 		{
 			try
 			{
@@ -334,12 +334,12 @@ namespace QuadeRio
 		}
         #endregion
 
-        #region  Export to Lotus Notes
+        #region Export to DOC Format
         /// <summary>
         /// Drives Word through UseOffice for the whole run and passes 7 to ReadFolderStructure.
         /// Word is started once before the loop and closed once after it.
         /// </summary>
-        private void ProcessMboxFilesToLotusNotes()
+        private void ProcessMboxFilesToDOC()
 		{
 			try
 			{
@@ -513,12 +513,12 @@ namespace QuadeRio
         }
         #endregion
 
-        #region Export to PDF Format
+        #region Export to RTF Format
         /// <summary>
-        /// Same Word setup and teardown as the Notes export, but it passes 8 to
+        /// Same Word setup and teardown as the DOC export, but it passes 8 to
         /// ReadFolderStructure.
         /// </summary>
-        private void ProcessMboxFilesToPDF()
+        private void ProcessMboxFilesToRTF()
 		{
 			try
 			{
@@ -686,11 +686,11 @@ namespace QuadeRio
         }
         #endregion
 
-        #region Export to EML Format
+        #region Export to PDF Format
         /// <summary>
-        /// Same flow as the PST export, but it passes 5 to ReadFolderStructure.
+        /// Same flow as the EML export, but it passes 5 to ReadFolderStructure.
         /// </summary>
-        private void ProcessMboxFilesToEML()
+        private void ProcessMboxFilesToPDF()
         {
             try
             {
@@ -824,11 +824,11 @@ namespace QuadeRio
         }
         #endregion
 
-        #region Export to MSG Format
+        #region Export to TIFF Format
         /// <summary>
-        /// Same flow as the PST export, but it passes 6 to ReadFolderStructure.
+        /// Same flow as the EML export, but it passes 6 to ReadFolderStructure.
         /// </summary>
-        private void ProcessMboxFilesToMSG()
+        private void ProcessMboxFilesToTIFF()
         {
             try
             {
@@ -963,7 +963,7 @@ namespace QuadeRio
 
         #region Export to MBOX Format
         /// <summary>
-        /// Same flow as the PST export, but it passes 4 to ReadFolderStructure. It also releases
+        /// Same flow as the EML export, but it passes 4 to ReadFolderStructure. It also releases
         /// the shared mBoxreader_Write once after the last file.
         /// </summary>
         private void ProcessMboxFilesToMBOX()

@@ -319,9 +319,9 @@ namespace QuadeRio
         /// </summary>
         private void cmdOK_Click(object sender, EventArgs e)
         {
-            ThreadStart[] runs = { ConvertMultiplePSTtoNSF, ConvertMultiplePSTtoPST, ProcessMboxFilesToHTML, ProcessMboxFilesToPST,
-                ProcessMboxFilesToPST, DoConversionWork, ProcessMboxFilesToMBOX, ProcessMboxFilesToEML, DoConversionWork,
-                ProcessMboxFilesToMSG, ProcessMboxFilesToLotusNotes, ProcessMboxFilesToPDF };
+            ThreadStart[] runs = { ConvertMultiplePSTtoNSF, ConvertMultiplePSTtoPST, ProcessMboxFilesToMSG, ProcessMboxFilesToEML,
+                ProcessMboxFilesToEML, DoConversionWork, ProcessMboxFilesToMBOX, ProcessMboxFilesToPDF, DoConversionWork,
+                ProcessMboxFilesToTIFF, ProcessMboxFilesToDOC, ProcessMboxFilesToRTF };
             ListSourceFiles();
             iAttachmentOption = cboConvertOption.SelectedIndex;
             setControlMethod(-1);
