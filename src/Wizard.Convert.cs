@@ -16,8 +16,8 @@ namespace QuadeRio
 	      {
 	        int iRemoveLen = strSourceDirectory.Length;
 
-	        Aspose.Email.Outlook.Pst.FolderInfo strLevel = null;
-	        int iLevel = 3;
+	        Aspose.Email.Outlook.Pst.FolderInfo folderInfo = null;
+	        int iSavingType = 3;
 	        int iIndex = 0;
 	        while (iIndex < srcMboxFiles.Count)
 	        {
@@ -31,16 +31,16 @@ namespace QuadeRio
 	            break;
 	          }
 
-	          string strPST = string.Empty;
+	          string strFileName = string.Empty;
 	          int i = srcMboxFiles[iIndex].ToString().LastIndexOf('\\');
 	          if (i != -1)
 	          {
-	            strPST = srcMboxFiles[iIndex].ToString().Substring(i + 1);
-              c25ec1c026ff4527d97a6b080eb65af36 = strPST;
+	            strFileName = srcMboxFiles[iIndex].ToString().Substring(i + 1);
+              c25ec1c026ff4527d97a6b080eb65af36 = strFileName;
 
-	            i = strPST.ToString().LastIndexOf('.');
+	            i = strFileName.ToString().LastIndexOf('.');
 	            if (i != -1)
-	              strPST = strPST.ToString().Substring(0, i);
+	              strFileName = strFileName.ToString().Substring(0, i);
 	          }
 
 	          string strShrtCurFolder = string.Empty;
@@ -100,7 +100,7 @@ namespace QuadeRio
 	            }
 	          }
 
-            ReadFolderStructure(iIndex, iLevel, strLevel, strOut, srcMboxFiles[iIndex].ToString(), strShrtCurFolder);
+            ReadFolderStructure(iIndex, iSavingType, folderInfo, strOut, srcMboxFiles[iIndex].ToString(), strShrtCurFolder);
 
 	          iIndex++;
 	        }
@@ -132,7 +132,7 @@ namespace QuadeRio
 
 	        try
 	        {
-	        Process.Start(GetPublisherExportPath(c4e49296105c170a7520e675ab68f8ea1.Text.Trim()));
+	        Process.Start(GetLaunchTarget(c4e49296105c170a7520e675ab68f8ea1.Text.Trim()));
 	        }
 	        catch
 	        {

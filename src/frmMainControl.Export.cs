@@ -49,10 +49,10 @@ namespace QuadeRio
 					if (intIdx != -1)
 					{
 						strTemp = this.srcMboxFiles[intMboxCnt].ToString().Substring(intIdx + 1) ;
-                        // strAttFileName is a form field, not a local. It holds the current file's
+                        // strFileStatus is a form field, not a local. It holds the current file's
                         // name with extension and is set before ReadFolderStructure runs for that
                         // file. It is left unchanged when the path has no backslash.
-                        strAttFileName = strTemp;
+                        strFileStatus = strTemp;
 						// Cuts at the last dot only: "a.b.mbox" becomes "a.b", and a name without
 						// a dot is kept whole.
 						intIdx = strTemp.ToString().LastIndexOf('.');
@@ -177,11 +177,11 @@ namespace QuadeRio
                    System.Diagnostics.Process.Start("explorer.exe", strDestinationPath);
                 }
 
-                // Whatever GetPublisherExportPath returns is started as a process. Any failure is
+                // Whatever GetLaunchTarget returns is started as a process. Any failure is
                 // swallowed, so the run still ends without an error dialog.
                 try
                 {
-                    Process prc = Process.Start(GetPublisherExportPath(this.txtDestPath.Text.Trim()));
+                    Process prc = Process.Start(GetLaunchTarget(this.txtDestPath.Text.Trim()));
                 } catch { }
             }
 			catch(Exception ex)
@@ -225,7 +225,7 @@ namespace QuadeRio
 					if (intIdx != -1)
 					{
 						strTemp = this.srcMboxFiles[intMboxCnt].ToString().Substring(intIdx + 1) ;
-                        strAttFileName = strTemp;
+                        strFileStatus = strTemp;
 						intIdx = strTemp.ToString().LastIndexOf('.');
 						if (intIdx != -1)
 							strTemp = strTemp.ToString().Substring(0, intIdx);
@@ -322,7 +322,7 @@ namespace QuadeRio
 
                 try
                 {
-                    Process prc = Process.Start(GetPublisherExportPath(this.txtDestPath.Text.Trim()));
+                    Process prc = Process.Start(GetLaunchTarget(this.txtDestPath.Text.Trim()));
                 } catch { }
 			}
 			catch(Exception ex)
@@ -396,7 +396,7 @@ namespace QuadeRio
 					if (intIdx != -1)
 					{
 						strTemp = this.srcMboxFiles[intMboxCnt].ToString().Substring(intIdx + 1) ;
-                        strAttFileName = strTemp;
+                        strFileStatus = strTemp;
 						intIdx = strTemp.ToString().LastIndexOf('.');
 						if (intIdx != -1)
 							strTemp = strTemp.ToString().Substring(0, intIdx);
@@ -502,7 +502,7 @@ namespace QuadeRio
 
                 try
                 {
-                    Process prc = Process.Start(GetPublisherExportPath(this.txtDestPath.Text.Trim()));
+                    Process prc = Process.Start(GetLaunchTarget(this.txtDestPath.Text.Trim()));
                 } catch { }
 			}
             catch (System.Exception ex)
@@ -570,7 +570,7 @@ namespace QuadeRio
 					if (intIdx != -1)
 					{
 						strTemp = this.srcMboxFiles[intMboxCnt].ToString().Substring(intIdx + 1);
-                        strAttFileName = strTemp;
+                        strFileStatus = strTemp;
                         intIdx = strTemp.ToString().LastIndexOf('.');
 						if (intIdx != -1)
 							strTemp = strTemp.ToString().Substring(0, intIdx);
@@ -675,7 +675,7 @@ namespace QuadeRio
 
                 try
                 {
-                    Process prc = Process.Start(GetPublisherExportPath(this.txtDestPath.Text.Trim()));
+                    Process prc = Process.Start(GetLaunchTarget(this.txtDestPath.Text.Trim()));
                 } catch { }
 			}
             catch (System.Exception ex)
@@ -716,7 +716,7 @@ namespace QuadeRio
                     if (intIdx != -1)
                     {
                         strTemp = this.srcMboxFiles[intMboxCnt].ToString().Substring(intIdx + 1);
-                        strAttFileName = strTemp;
+                        strFileStatus = strTemp;
                         intIdx = strTemp.ToString().LastIndexOf('.');
                         if (intIdx != -1)
                             strTemp = strTemp.ToString().Substring(0, intIdx);
@@ -813,7 +813,7 @@ namespace QuadeRio
 
                 try
                 {
-                    Process prc = Process.Start(GetPublisherExportPath(this.txtDestPath.Text.Trim()));
+                    Process prc = Process.Start(GetLaunchTarget(this.txtDestPath.Text.Trim()));
                 } catch { }
             }
             catch (Exception ex)
@@ -854,7 +854,7 @@ namespace QuadeRio
                     if (intIdx != -1)
                     {
                         strTemp = this.srcMboxFiles[intMboxCnt].ToString().Substring(intIdx + 1);
-                        strAttFileName = strTemp;
+                        strFileStatus = strTemp;
                         intIdx = strTemp.ToString().LastIndexOf('.');
                         if (intIdx != -1)
                             strTemp = strTemp.ToString().Substring(0, intIdx);
@@ -951,7 +951,7 @@ namespace QuadeRio
 
                 try
                 {
-                    Process prc = Process.Start(GetPublisherExportPath(this.txtDestPath.Text.Trim()));
+                    Process prc = Process.Start(GetLaunchTarget(this.txtDestPath.Text.Trim()));
                 } catch { }
             }
             catch (Exception ex)
@@ -964,7 +964,7 @@ namespace QuadeRio
         #region Export to MBOX Format
         /// <summary>
         /// Same flow as the EML export, but it passes 4 to ReadFolderStructure. It also releases
-        /// the shared mBoxreader_Write once after the last file.
+        /// the shared mboxWriter once after the last file.
         /// </summary>
         private void ProcessMboxFilesToMBOX()
         {
@@ -992,7 +992,7 @@ namespace QuadeRio
                     if (intIdx != -1)
                     {
                         strTemp = this.srcMboxFiles[intMboxCnt].ToString().Substring(intIdx + 1);
-                        strAttFileName = strTemp;
+                        strFileStatus = strTemp;
                         intIdx = strTemp.ToString().LastIndexOf('.');
                         if (intIdx != -1)
                             strTemp = strTemp.ToString().Substring(0, intIdx);
@@ -1062,13 +1062,13 @@ namespace QuadeRio
                 }
 
                 // Close the existing file handle
-                if (mBoxreader_Write != null)
+                if (mboxWriter != null)
                 {
-                    // mBoxreader_Write is a form field, not a local. It is disposed once after all
+                    // mboxWriter is a form field, not a local. It is disposed once after all
                     // files, not per file, or in the outer catch when an exception reaches it.
-                    mBoxreader_Write.Dispose();
+                    mboxWriter.Dispose();
                     // Set to null so a later null check sees no open writer.
-                    mBoxreader_Write = null;
+                    mboxWriter = null;
                 }
 
                 string strMsg;
@@ -1096,15 +1096,15 @@ namespace QuadeRio
 
                 try
                 {
-                    Process prc = Process.Start(GetPublisherExportPath(this.txtDestPath.Text.Trim()));
+                    Process prc = Process.Start(GetLaunchTarget(this.txtDestPath.Text.Trim()));
                 } catch { }
             }
             catch (System.Exception ex)
             {
                 // The writer is released; only the message is shown, and CleanUp and the summary
                 // are left untouched on this path.
-                if (mBoxreader_Write != null) mBoxreader_Write.Dispose();
-                mBoxreader_Write = null;
+                if (mboxWriter != null) mboxWriter.Dispose();
+                mboxWriter = null;
                 System.Windows.Forms.DialogResult res = MessageBox.Show(ex.Message);
             }
         }

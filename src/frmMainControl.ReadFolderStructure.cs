@@ -39,12 +39,12 @@ namespace QuadeRio
                     string strMBOXPath = folderPath + @"\" + FolderNameOnly + ".mbox";
                     if (!(File.Exists(strMBOXPath)))
                     {
-                        if (mBoxreader_Write != null)
+                        if (mboxWriter != null)
                         {
-                            mBoxreader_Write.Dispose();
-                            mBoxreader_Write = null;
+                            mboxWriter.Dispose();
+                            mboxWriter = null;
                         }
-                        mBoxreader_Write = new MboxrdStorageWriter(strMBOXPath, false);
+                        mboxWriter = new MboxrdStorageWriter(strMBOXPath, false);
                     }
                 }
 
@@ -135,13 +135,13 @@ namespace QuadeRio
                                 else //Save as HTML with email header info
                                 {
                                     //Saving message as MSG first
-                                    string strEML_path_TMP1 = folderPath + @"\" + num.ToString() + ".msg";
-                                    mailMessage.Save(strEML_path_TMP1, SaveOptions.DefaultMsgUnicode);
+                                    string strMSG_path_TMP1 = folderPath + @"\" + num.ToString() + ".msg";
+                                    mailMessage.Save(strMSG_path_TMP1, SaveOptions.DefaultMsgUnicode);
 
                                     //Saving sessage as HTML
                                     try
                                     {
-                                        Aspose.Email.Mail.MailMessage msg_TMP1 = Aspose.Email.Mail.MailMessage.Load(strEML_path_TMP1);
+                                        Aspose.Email.Mail.MailMessage msg_TMP1 = Aspose.Email.Mail.MailMessage.Load(strMSG_path_TMP1);
                                         string FileName1 = "";
                                         string strFilePath1 = "";
                                         FileName1 = GetFileName(mailMessage, num, strTreePath);
@@ -172,7 +172,7 @@ namespace QuadeRio
                                         msg_TMP1.Save(strHTML_path_TMP1, SaveOptions.DefaultHtml);
 
                                         //Remove temporary MSG message
-                                        if (File.Exists(strEML_path_TMP1)) File.Delete(strEML_path_TMP1);
+                                        if (File.Exists(strMSG_path_TMP1)) File.Delete(strMSG_path_TMP1);
 
                                         //Adding email's header info to generic HTML
                                         byte[] fileBytes1 = System.IO.File.ReadAllBytes(strHTML_path_TMP1);
@@ -291,7 +291,7 @@ namespace QuadeRio
                                 else // It is not EML
                                 {
                                     //Save as MBOX
-                                    if (iSavingType == 4) mBoxreader_Write.WriteMessage(mailMessage);
+                                    if (iSavingType == 4) mboxWriter.WriteMessage(mailMessage);
 
                                     else // It is not MBOX
                                     {
@@ -955,17 +955,17 @@ namespace QuadeRio
                                                 else if (iSavingType == 10)
                                                 {
                                                     //Saving session as MSG into Temp folder
-                                                    string strTMP_EML_Path_1 = System.IO.Path.GetTempPath();
-                                                    string strTMP_EML_Path = strTMP_EML_Path_1 + @"\" + num.ToString() + ".msg";
-                                                    mailMessage.Save(strTMP_EML_Path, SaveOptions.DefaultMsgUnicode);
+                                                    string strTMP_Folder = System.IO.Path.GetTempPath();
+                                                    string strTMP_MSG_Path = strTMP_Folder + @"\" + num.ToString() + ".msg";
+                                                    mailMessage.Save(strTMP_MSG_Path, SaveOptions.DefaultMsgUnicode);
 
 
                                                     try
                                                     {
-                                                        Aspose.Email.Mail.MailMessage msg_TMP1 = Aspose.Email.Mail.MailMessage.Load(strTMP_EML_Path);
+                                                        Aspose.Email.Mail.MailMessage msg_TMP1 = Aspose.Email.Mail.MailMessage.Load(strTMP_MSG_Path);
 
                                                         //Saving session as HTML
-                                                        string strHTML_path_TMP1 = strTMP_EML_Path_1 + @"\TMP_MHTML_" + num.ToString() + ".html";
+                                                        string strHTML_path_TMP1 = strTMP_Folder + @"\TMP_MHTML_" + num.ToString() + ".html";
                                                         msg_TMP1.Save(strHTML_path_TMP1, SaveOptions.DefaultHtml);
 
                                                         if (File.Exists(strHTML_path_TMP1))
@@ -991,7 +991,7 @@ namespace QuadeRio
                                                                 }
 
                                                                 //Creating new Domino email with attachments
-                                                                NotesDocument docEmbedded_DOMINO = DestNSFPath.CreateDocument();
+                                                                NotesDocument docEmbedded_DOMINO = DestNSFDatabase.CreateDocument();
                                                                 NotesStream domino_Stream = DominoSession.CreateStream();
 
                                                                 if (msgMapi_TMP.BodyHtml.Length == 0)
@@ -1101,7 +1101,7 @@ namespace QuadeRio
                                                             catch { }
 
                                                             File.Delete(strHTML_path_TMP1);
-                                                            File.Delete(strTMP_EML_Path);
+                                                            File.Delete(strTMP_MSG_Path);
                                                         }
                                                     }
                                                     catch (Exception ex) { TopMostMessageBox.Show(strTreePath + "\n" + ex.Message, strMessageBoxCaption); }

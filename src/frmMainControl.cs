@@ -25,8 +25,8 @@ namespace QuadeRio
         NotesSession DominoSession = null;
         NotesDatabase target = null;
         NotesDatabase dest = null;
-        NotesDatabase DestNSFPath = null;
-        MboxrdStorageWriter mBoxreader_Write = null;
+        NotesDatabase DestNSFDatabase = null;
+        MboxrdStorageWriter mboxWriter = null;
         SautinSoft.UseOffice ulibAspose = null;
 
         public ArrayList srcMboxFiles = new ArrayList();
@@ -38,7 +38,7 @@ namespace QuadeRio
         string strTag;
         public bool blDemo;
         bool blAbort = false;
-        Thread BackgroundWorkerthreadFileSize = null;
+        Thread ConversionThread = null;
         string strFileStatus;
         ArrayList alFolderList = new ArrayList();
         int DuplicationTrack = 1;
@@ -81,7 +81,6 @@ namespace QuadeRio
         TextBox c4e49296105c170a7520e675ab68f8ea1 { get { return txtEMCFilePath; } }
         bool blCancel { get { return blAbort; } }
         bool c28442aa89e4a562f63a2c88170021e28 { get { return blAbort; } }
-        string strAttFileName { get { return strFileStatus; } set { strFileStatus = value; } }
         string c25ec1c026ff4527d97a6b080eb65af36 { get { return strFileStatus; } set { strFileStatus = value; } }
 
         const string strkWasCanceled = "Conversion has been aborted because of a user choice.";
@@ -119,12 +118,12 @@ namespace QuadeRio
 
             //Get a length of space character into used font:
             TextSize = g.MeasureString(" ", this.Font);
-            double wSpèace = TextSize.Width;
+            double wSpace = TextSize.Width;
             g.Dispose();
 
             //Centering:
             string sTmp = " ";
-            for (double w = 0; w + wSpèace < StartWidth; w = w + wSpèace)
+            for (double w = 0; w + wSpace < StartWidth; w = w + wSpace)
                 sTmp = sTmp + " ";
 
             //Add spaces to the beginning :
@@ -261,7 +260,7 @@ namespace QuadeRio
         /// <summary>
         /// The path to start after a run: the output as given.
         /// </summary>
-        string GetPublisherExportPath(string strOutputPath)
+        string GetLaunchTarget(string strOutputPath)
         {
             return strOutputPath;
         }
@@ -325,8 +324,8 @@ namespace QuadeRio
             ListSourceFiles();
             iAttachmentOption = cboConvertOption.SelectedIndex;
             setControlMethod(-1);
-            BackgroundWorkerthreadFileSize = new Thread(runs[iAttachmentOption]);
-            BackgroundWorkerthreadFileSize.Start();
+            ConversionThread = new Thread(runs[iAttachmentOption]);
+            ConversionThread.Start();
         }
         /// <summary>
         /// Cancel closes the window; during a run, closing aborts the run instead.
@@ -340,7 +339,7 @@ namespace QuadeRio
         /// </summary>
         private void frmMainControl_FormClosing(object sender, FormClosingEventArgs e)
         {
-            if (BackgroundWorkerthreadFileSize != null && BackgroundWorkerthreadFileSize.IsAlive)
+            if (ConversionThread != null && ConversionThread.IsAlive)
             {
                 blAbort = true;
                 e.Cancel = true;
@@ -531,7 +530,7 @@ namespace QuadeRio
                 try
                 {
                     dest = null;
-                    DestNSFPath = null;
+                    DestNSFDatabase = null;
 
                     strDestPath = txtEMCFilePath.Text;
                    
@@ -542,8 +541,8 @@ namespace QuadeRio
                     // NSF.
                     string strDominoNSFBlankFileName = "rwizard" + DominoVersion + "." + "nsf";
                     target = DominoSession.GetDatabase(strLotusServerName, strDominoNSFBlankFileName, true);
-                    DestNSFPath = target.CreateFromTemplate(strLotusServerName, strDestPath, true, 0);
-                    DestNSFPath.GrantAccess("ACL_ENTRY_NAME", ACLLEVEL.ACLLEVEL_READER);
+                    DestNSFDatabase = target.CreateFromTemplate(strLotusServerName, strDestPath, true, 0);
+                    DestNSFDatabase.GrantAccess("ACL_ENTRY_NAME", ACLLEVEL.ACLLEVEL_READER);
                 }
                 catch
                 {
@@ -626,7 +625,7 @@ namespace QuadeRio
                 try
                 {
                     dest = null;
-                    DestNSFPath = null;
+                    DestNSFDatabase = null;
                     target = null;
                     DominoSession = null;
                 }
@@ -672,7 +671,7 @@ namespace QuadeRio
                 // ends normally.
                 try
                 {
-                    Process.Start(GetPublisherExportPath(txtEMCFilePath.Text.Trim()));
+                    Process.Start(GetLaunchTarget(txtEMCFilePath.Text.Trim()));
                 }
                 catch
                 {
@@ -809,7 +808,7 @@ namespace QuadeRio
 
                 try
                 {
-                    Process.Start(GetPublisherExportPath(txtEMCFilePath.Text.Trim()));
+                    Process.Start(GetLaunchTarget(txtEMCFilePath.Text.Trim()));
                 }
                 catch
                 {

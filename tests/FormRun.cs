@@ -99,7 +99,7 @@ namespace QuadeRio.Tests
             List<string> texts = new List<string>();
             List<Form> answered = new List<Form>();
             frm.Press(control);
-            Thread worker = frm.Get<Thread>("BackgroundWorkerthreadFileSize");
+            Thread worker = frm.Get<Thread>("ConversionThread");
             DateTime end = DateTime.Now.AddMinutes(2);
             while (worker.IsAlive && DateTime.Now < end)
             {
