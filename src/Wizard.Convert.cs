@@ -58,7 +58,7 @@ namespace QuadeRio
 	              strOut = c4e49296105c170a7520e675ab68f8ea1.Text + @"\" + strOut;
 	              if (!Directory.Exists(strOut))
 	              {
-	                DirectoryInfo di = Directory.CreateDirectory(strOut);
+	                Directory.CreateDirectory(strOut);
 	              }
 	            }
 	            catch
@@ -90,7 +90,7 @@ namespace QuadeRio
                 if (!(Directory.Exists(strOut + @"\" + str)))
                 {
                       strOut = strOut + @"\" + str;
-                      DirectoryInfo di = Directory.CreateDirectory(strOut);
+                      Directory.CreateDirectory(strOut);
                     }
                     else                  
                       strOut = strOut + @"\" + str;
@@ -117,7 +117,7 @@ namespace QuadeRio
 	        string strOutputPath = c4e49296105c170a7520e675ab68f8ea1.Text;
 	        CleanUp();
 
-	        DialogResult result = TopMostMessageBox.Show(messageBoxText, strMessageBoxCaption);
+	        TopMostMessageBox.Show(messageBoxText, strMessageBoxCaption);
 
 	        if (blDemo == true)
 	        {

@@ -82,7 +82,7 @@ namespace QuadeRio
 							strBaseDirectory = this.txtDestPath.Text + "\\" + strBaseDirectory;
 							if(!System.IO.Directory.Exists(strBaseDirectory))
 							{
-								System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(strBaseDirectory);
+								System.IO.Directory.CreateDirectory(strBaseDirectory);
 							}
 						}
 						catch
@@ -127,8 +127,7 @@ namespace QuadeRio
 								strBaseDirectory = strBaseDirectory + "\\" + strTmp;
 						
 								// Create Directory
-								System.IO.DirectoryInfo di;
-								di = System.IO.Directory.CreateDirectory(strBaseDirectory);
+								System.IO.Directory.CreateDirectory(strBaseDirectory);
 							}
 							else
 								strBaseDirectory = strBaseDirectory + "\\" + strTmp;
@@ -161,13 +160,13 @@ namespace QuadeRio
                 // Runs before any dialog is shown. It is skipped when an exception reaches the
                 // outer catch.
                 CleanUp();
-                System.Windows.Forms.DialogResult res = TopMostMessageBox.Show(strMsg, strMessageBoxCaption);
+                TopMostMessageBox.Show(strMsg, strMessageBoxCaption);
 
                 if (blDemo)
 				{
                     strMsg = "Would you like up to migrate up to 1000 items per folders? Purchase Non Demo Version";
                     // Shown after the result message in demo runs. The reply is not acted on.
-                    System.Windows.Forms.DialogResult res2 = TopMostMessageBox.Show(strMsg, strMessageBoxCaption);
+                    TopMostMessageBox.Show(strMsg, strMessageBoxCaption);
                 }
 
                 // Explorer is opened only if the destination still exists as a directory at this
@@ -181,7 +180,7 @@ namespace QuadeRio
                 // swallowed, so the run still ends without an error dialog.
                 try
                 {
-                    Process prc = Process.Start(GetLaunchTarget(this.txtDestPath.Text.Trim()));
+                    Process.Start(GetLaunchTarget(this.txtDestPath.Text.Trim()));
                 } catch { }
             }
 			catch(Exception ex)
@@ -248,7 +247,7 @@ namespace QuadeRio
 							strBaseDirectory = this.txtDestPath.Text + "\\" + strBaseDirectory;
 							if(!System.IO.Directory.Exists(strBaseDirectory))
 							{
-								System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(strBaseDirectory);
+								System.IO.Directory.CreateDirectory(strBaseDirectory);
 							}
 						}
 						catch
@@ -307,12 +306,12 @@ namespace QuadeRio
 
                 // CleanUp precedes the dialogs and is skipped if the outer catch runs.
                 CleanUp();
-                System.Windows.Forms.DialogResult res = TopMostMessageBox.Show(strMsg, strMessageBoxCaption);
+                TopMostMessageBox.Show(strMsg, strMessageBoxCaption);
 
                 if (blDemo)
 				{
                     strMsg = "Would you like up to migrate up to 1000 items per folders? Purchase Non Demo Version";
-                    System.Windows.Forms.DialogResult res2 = TopMostMessageBox.Show(strMsg, strMessageBoxCaption);
+                    TopMostMessageBox.Show(strMsg, strMessageBoxCaption);
                 }
 
                 if (System.IO.Directory.Exists(strDestinationPath))
@@ -322,14 +321,14 @@ namespace QuadeRio
 
                 try
                 {
-                    Process prc = Process.Start(GetLaunchTarget(this.txtDestPath.Text.Trim()));
+                    Process.Start(GetLaunchTarget(this.txtDestPath.Text.Trim()));
                 } catch { }
 			}
 			catch(Exception ex)
 			{
                 // On any exception, only the message is shown; CleanUp, the summary and explorer
                 // are skipped.
-                System.Windows.Forms.DialogResult res = MessageBox.Show(ex.Message);
+                MessageBox.Show(ex.Message);
 			}
 		}
         #endregion
@@ -364,7 +363,7 @@ namespace QuadeRio
                     if (intInitResult == 4)
                     {
                         string strInitMsg = "Initialization of Microsoft Word has failed. Outlook 2007 or higher is required for export to lotus notes.";
-                        System.Windows.Forms.DialogResult r = TopMostMessageBox.Show(strInitMsg, this.strMessageBoxCaption);
+                        TopMostMessageBox.Show(strInitMsg, this.strMessageBoxCaption);
                         return;
                     }
                 }
@@ -419,7 +418,7 @@ namespace QuadeRio
                             strBaseDirectory = this.txtDestPath.Text + "\\" + strBaseDirectory;
 							if(!System.IO.Directory.Exists(strBaseDirectory))
 							{
-                                System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(strBaseDirectory);
+                                System.IO.Directory.CreateDirectory(strBaseDirectory);
 							}
 						}
 						catch
@@ -487,12 +486,12 @@ namespace QuadeRio
                 // CleanUp runs after Word has been closed.
                 CleanUp();
 		
-        		System.Windows.Forms.DialogResult res2 = TopMostMessageBox.Show(strMsg, strMessageBoxCaption);
+        		TopMostMessageBox.Show(strMsg, strMessageBoxCaption);
 
                 if (blDemo)
 				{
                     strMsg = "Would you like up to migrate up to 1000 items per folders? Purchase Non Demo Version";
-                    System.Windows.Forms.DialogResult res = TopMostMessageBox.Show(strMsg, strMessageBoxCaption);
+                    TopMostMessageBox.Show(strMsg, strMessageBoxCaption);
                 }
 
                 if (System.IO.Directory.Exists(strDestinationPath))
@@ -502,7 +501,7 @@ namespace QuadeRio
 
                 try
                 {
-                    Process prc = Process.Start(GetLaunchTarget(this.txtDestPath.Text.Trim()));
+                    Process.Start(GetLaunchTarget(this.txtDestPath.Text.Trim()));
                 } catch { }
 			}
             catch (System.Exception ex)
@@ -540,7 +539,7 @@ namespace QuadeRio
                     if (intInitResult == 4)
                     {
                         string strInitMsg = "Initialization of Microsoft Word has failed. Outlook 2007 or higher is required for export to lotus notes.";
-                        System.Windows.Forms.DialogResult r = TopMostMessageBox.Show(strInitMsg, this.strMessageBoxCaption);
+                        TopMostMessageBox.Show(strInitMsg, this.strMessageBoxCaption);
                         return;
                     }
                 }
@@ -593,7 +592,7 @@ namespace QuadeRio
 							strBaseDirectory = this.txtDestPath.Text + "\\" + strBaseDirectory;
 							if(!System.IO.Directory.Exists(strBaseDirectory))
 							{
-								System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(strBaseDirectory);
+								System.IO.Directory.CreateDirectory(strBaseDirectory);
 							}
 						}
 						catch
@@ -665,7 +664,7 @@ namespace QuadeRio
                 if (blDemo)
 				{
                     strMsg = "Would you like up to migrate up to 1000 items per folders? Purchase Non Demo Version";
-                    System.Windows.Forms.DialogResult res = TopMostMessageBox.Show(strMsg, strMessageBoxCaption);
+                    TopMostMessageBox.Show(strMsg, strMessageBoxCaption);
                 }
 
                 if (System.IO.Directory.Exists(strDestinationPath))
@@ -675,7 +674,7 @@ namespace QuadeRio
 
                 try
                 {
-                    Process prc = Process.Start(GetLaunchTarget(this.txtDestPath.Text.Trim()));
+                    Process.Start(GetLaunchTarget(this.txtDestPath.Text.Trim()));
                 } catch { }
 			}
             catch (System.Exception ex)
@@ -739,7 +738,7 @@ namespace QuadeRio
                             strBaseDirectory = this.txtDestPath.Text + "\\" + strBaseDirectory;
                             if (!System.IO.Directory.Exists(strBaseDirectory))
                             {
-                                System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(strBaseDirectory);
+                                System.IO.Directory.CreateDirectory(strBaseDirectory);
                             }
                         }
                         catch
@@ -771,7 +770,7 @@ namespace QuadeRio
                                 strBaseDirectory = strBaseDirectory + "\\" + strTmp;
 
                                 // Create Directory
-                                System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(strBaseDirectory);
+                                System.IO.Directory.CreateDirectory(strBaseDirectory);
                             }
                             else
                                 strBaseDirectory = strBaseDirectory + "\\" + strTmp;
@@ -798,12 +797,12 @@ namespace QuadeRio
 
                 // CleanUp runs before the dialogs and is skipped when the outer catch runs.
                 CleanUp();
-                System.Windows.Forms.DialogResult res = TopMostMessageBox.Show(strMsg, strMessageBoxCaption);
+                TopMostMessageBox.Show(strMsg, strMessageBoxCaption);
 
                 if (blDemo)
                 {
                     strMsg = "Would you like up to migrate up to 1000 items per folders? Purchase Non Demo Version";
-                    System.Windows.Forms.DialogResult res2 = TopMostMessageBox.Show(strMsg, strMessageBoxCaption);
+                    TopMostMessageBox.Show(strMsg, strMessageBoxCaption);
                 }
 
                 if (System.IO.Directory.Exists(strDestinationPath))
@@ -813,7 +812,7 @@ namespace QuadeRio
 
                 try
                 {
-                    Process prc = Process.Start(GetLaunchTarget(this.txtDestPath.Text.Trim()));
+                    Process.Start(GetLaunchTarget(this.txtDestPath.Text.Trim()));
                 } catch { }
             }
             catch (Exception ex)
@@ -877,7 +876,7 @@ namespace QuadeRio
                             strBaseDirectory = this.txtDestPath.Text + "\\" + strBaseDirectory;
                             if (!System.IO.Directory.Exists(strBaseDirectory))
                             {
-                                System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(strBaseDirectory);
+                                System.IO.Directory.CreateDirectory(strBaseDirectory);
                             }
                         }
                         catch
@@ -909,7 +908,7 @@ namespace QuadeRio
                                 strBaseDirectory = strBaseDirectory + "\\" + strTmp;
 
                                 // Create Directory
-                                System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(strBaseDirectory);
+                                System.IO.Directory.CreateDirectory(strBaseDirectory);
                             }
                             else
                                 strBaseDirectory = strBaseDirectory + "\\" + strTmp;
@@ -936,12 +935,12 @@ namespace QuadeRio
 
                 // CleanUp runs before the dialogs and is skipped on exception.
                 CleanUp();
-                System.Windows.Forms.DialogResult res = TopMostMessageBox.Show(strMsg, strMessageBoxCaption);
+                TopMostMessageBox.Show(strMsg, strMessageBoxCaption);
 
                 if (blDemo)
                 {
                     strMsg = "Would you like up to migrate up to 1000 items per folders? Purchase Non Demo Version";
-                    System.Windows.Forms.DialogResult res2 = TopMostMessageBox.Show(strMsg, strMessageBoxCaption);
+                    TopMostMessageBox.Show(strMsg, strMessageBoxCaption);
                 }
 
                 if (System.IO.Directory.Exists(strDestinationPath))
@@ -951,12 +950,12 @@ namespace QuadeRio
 
                 try
                 {
-                    Process prc = Process.Start(GetLaunchTarget(this.txtDestPath.Text.Trim()));
+                    Process.Start(GetLaunchTarget(this.txtDestPath.Text.Trim()));
                 } catch { }
             }
             catch (Exception ex)
             {
-                System.Windows.Forms.DialogResult res = MessageBox.Show(ex.Message);
+                MessageBox.Show(ex.Message);
             }
         }
         #endregion
@@ -1015,7 +1014,7 @@ namespace QuadeRio
                             strBaseDirectory = this.txtDestPath.Text + "\\" + strBaseDirectory;
                             if (!System.IO.Directory.Exists(strBaseDirectory))
                             {
-                                System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(strBaseDirectory);
+                                System.IO.Directory.CreateDirectory(strBaseDirectory);
                             }
                         }
                         catch
@@ -1088,7 +1087,7 @@ namespace QuadeRio
                 if (blDemo)
                 {
                     strMsg = "Would you like up to migrate up to 1000 items per folders? Purchase Non Demo Version";
-                    System.Windows.Forms.DialogResult res = TopMostMessageBox.Show(strMsg, strMessageBoxCaption);
+                    TopMostMessageBox.Show(strMsg, strMessageBoxCaption);
                 }
 
                 if (System.IO.Directory.Exists(strDestinationPath))
@@ -1096,7 +1095,7 @@ namespace QuadeRio
 
                 try
                 {
-                    Process prc = Process.Start(GetLaunchTarget(this.txtDestPath.Text.Trim()));
+                    Process.Start(GetLaunchTarget(this.txtDestPath.Text.Trim()));
                 } catch { }
             }
             catch (System.Exception ex)
@@ -1105,7 +1104,7 @@ namespace QuadeRio
                 // are left untouched on this path.
                 if (mboxWriter != null) mboxWriter.Dispose();
                 mboxWriter = null;
-                System.Windows.Forms.DialogResult res = MessageBox.Show(ex.Message);
+                MessageBox.Show(ex.Message);
             }
         }
         #endregion

@@ -62,7 +62,7 @@ namespace QuadeRio
                     if (iSavingType == 0)
                     {
                         //Use 'msgMapi_TMP' instead of 'mailMessage'. It solves the issue of missing some attachments.
-                        string addMessage = folderInfo_Write.AddMessage(msgMapi_TMP);
+                        folderInfo_Write.AddMessage(msgMapi_TMP);
                     }
                     else //Save as something else
                     {
@@ -82,10 +82,7 @@ namespace QuadeRio
 
                             try
                             {
-                                using (FileStream objFS = File.Create(strFilePath))
-                                {
-                                    File.Create(strFilePath).Close();
-                                }
+                                File.Create(strFilePath).Close();
                             }
                             catch (Exception ex)
                             {
@@ -117,10 +114,7 @@ namespace QuadeRio
 
                                     try
                                     {
-                                        using (FileStream objFS = File.Create(strFilePath1))
-                                        {
-                                            File.Create(strFilePath1).Close();
-                                        }
+                                        File.Create(strFilePath1).Close();
                                     }
                                     catch (Exception ex)
                                     {
@@ -155,10 +149,7 @@ namespace QuadeRio
 
                                         try
                                         {
-                                            using (FileStream objFS = File.Create(strFilePath1))
-                                            {
-                                                File.Create(strFilePath1).Close();
-                                            }
+                                            File.Create(strFilePath1).Close();
                                         }
                                         catch (Exception ex)
                                         {
@@ -272,10 +263,7 @@ namespace QuadeRio
 
                                     try
                                     {
-                                        using (FileStream objFS = File.Create(strFilePath1))
-                                        {
-                                            File.Create(strFilePath1).Close();
-                                        }
+                                        File.Create(strFilePath1).Close();
                                     }
                                     catch (Exception ex)
                                     {
@@ -405,10 +393,7 @@ namespace QuadeRio
 
                                                 try
                                                 {
-                                                    using (FileStream objFS = File.Create(strFilePath2))
-                                                    {
-                                                        File.Create(strFilePath2).Close();
-                                                    }
+                                                    File.Create(strFilePath2).Close();
                                                 }
                                                 catch (Exception ex)
                                                 {
@@ -537,7 +522,7 @@ namespace QuadeRio
 
                                                         if (!(Directory.Exists(strFileTIFFFolderPath1)))
                                                         {
-                                                            DirectoryInfo objFSTIFFFolderPath1 = Directory.CreateDirectory(strFileTIFFFolderPath1);
+                                                            Directory.CreateDirectory(strFileTIFFFolderPath1);
                                                         }
                                                         string strFilePamTIFFAttach = strFileTIFFFolderPath1 + @"\" + attName;
 
@@ -632,10 +617,7 @@ namespace QuadeRio
 
                                                     try
                                                     {
-                                                        using (FileStream objFS = File.Create(strFilePath2))
-                                                        {
-                                                            File.Create(strFilePath2).Close();
-                                                        }
+                                                        File.Create(strFilePath2).Close();
                                                     }
                                                     catch (Exception ex)
                                                     {
@@ -690,7 +672,7 @@ namespace QuadeRio
 
                                                             if (!(Directory.Exists(strFileDOCFolderPath1)))
                                                             {
-                                                                DirectoryInfo objFSDOCFolderPath1 = Directory.CreateDirectory(strFileDOCFolderPath1);
+                                                                Directory.CreateDirectory(strFileDOCFolderPath1);
                                                             }
                                                             string strFilePamDOCAttach = strFileDOCFolderPath1 + @"\" + attName;
 
@@ -784,10 +766,7 @@ namespace QuadeRio
 
                                                         try
                                                         {
-                                                            using (FileStream objFS = File.Create(strFilePath2))
-                                                            {
-                                                                File.Create(strFilePath2).Close();
-                                                            }
+                                                            File.Create(strFilePath2).Close();
                                                         }
                                                         catch (Exception ex)
                                                         {
@@ -838,7 +817,7 @@ namespace QuadeRio
 
                                                             if (!(Directory.Exists(strFileRTFFolderPath1)))
                                                             {
-                                                                DirectoryInfo objFSRTFFolderPath1 = Directory.CreateDirectory(strFileRTFFolderPath1);
+                                                                Directory.CreateDirectory(strFileRTFFolderPath1);
                                                             }
                                                             string strFilePamRTFAttach = strFileRTFFolderPath1 + @"\" + attName;
 
@@ -932,10 +911,7 @@ namespace QuadeRio
 
                                                         try
                                                         {
-                                                            using (FileStream objFS = File.Create(strFilePath2))
-                                                            {
-                                                                File.Create(strFilePath2).Close();
-                                                            }
+                                                            File.Create(strFilePath2).Close();
                                                         }
                                                         catch (Exception ex)
                                                         {
@@ -945,7 +921,7 @@ namespace QuadeRio
                                                         if (File.Exists(strFilePath2)) File.Delete(strFilePath2);
                                                         else strFilePath2 = folderPath + @"\" + num.ToString() + ".rtf";
 
-                                                        int iConverted = ulibAspose.ConvertFile(strHTML_path_TMP1, strFilePath2, eDirection.HTML_to_RTF);
+                                                        ulibAspose.ConvertFile(strHTML_path_TMP1, strFilePath2, eDirection.HTML_to_RTF);
 
                                                         if (File.Exists(strHTML_path_TMP1)) File.Delete(strHTML_path_TMP1);
                                                     }
@@ -985,7 +961,7 @@ namespace QuadeRio
                                                                     {
                                                                         string strResourcePath = strTMP_Path_email + Path.GetFileName(attEach.ContentType.Name.Replace('\\', '/'));
                                                                         attEach.Save(strResourcePath);
-                                                                        int trackItemList = em_TMP.Add(strResourcePath);
+                                                                        em_TMP.Add(strResourcePath);
                                                                     }
                                                                     catch { }
                                                                 }
@@ -1002,53 +978,53 @@ namespace QuadeRio
                                                                 }
                                                                 else
                                                                 {
-                                                                    int step_written = domino_Stream.WriteText(msgMapi_TMP.BodyHtml);
+                                                                    domino_Stream.WriteText(msgMapi_TMP.BodyHtml);
                                                                 }
 
                                                                 docEmbedded_DOMINO.CreateMIMEEntity("Body").SetContentFromText(domino_Stream, "text/html;charset=UTF-8", Domino.MIME_ENCODING.ENC_IDENTITY_8BIT);
 
                                                                 //Adding #DOMDOCCODEPAGE=1252 - otherwise notes shows me Arabic email header names (If body is saved from email instead of MailClient, subject and sender name are Arabic)
-                                                                Domino.NotesItem headerCodePage_DOMINO = docEmbedded_DOMINO.ReplaceItemValue("$$HeaderCodePage", "#DOMDOCCODEPAGE=1252");
+                                                                docEmbedded_DOMINO.ReplaceItemValue("$$HeaderCodePage", "#DOMDOCCODEPAGE=1252");
 
                                                                 //Setting Subject - searching Email by "Subject" works after adding this line
                                                                 try
                                                                 {
-                                                                    Domino.NotesItem item_Subject_DOMINO = docEmbedded_DOMINO.ReplaceItemValue("Subject", msgMapi_TMP.Subject);
+                                                                    docEmbedded_DOMINO.ReplaceItemValue("Subject", msgMapi_TMP.Subject);
                                                                 }
                                                                 catch { }
 
                                                                 //Setting Recipient - searching Email by "Recipient" works after adding this line
                                                                 try
                                                                 {
-                                                                    Domino.NotesItem item_Recipient_DOMINO = docEmbedded_DOMINO.ReplaceItemValue("Recipient", msgMapi_TMP.DisplayTo);
+                                                                    docEmbedded_DOMINO.ReplaceItemValue("Recipient", msgMapi_TMP.DisplayTo);
                                                                 }
                                                                 catch { }
 
                                                                 //Setting CC - searching Email by "CC" works after adding this line
                                                                 try
                                                                 {
-                                                                    Domino.NotesItem item_cc_DOMINO = docEmbedded_DOMINO.ReplaceItemValue("CopyTo", msgMapi_TMP.DisplayCc);
+                                                                    docEmbedded_DOMINO.ReplaceItemValue("CopyTo", msgMapi_TMP.DisplayCc);
                                                                 }
                                                                 catch { }
 
                                                                 //Setting BCC - searching Email by "BlindCopyTo" works after adding this line
                                                                 try
                                                                 {
-                                                                    Domino.NotesItem item_bcc_DOMINO = docEmbedded_DOMINO.ReplaceItemValue("BlindCopyTo", msgMapi_TMP.DisplayBcc);
+                                                                    docEmbedded_DOMINO.ReplaceItemValue("BlindCopyTo", msgMapi_TMP.DisplayBcc);
                                                                 }
                                                                 catch { }
 
                                                                 //Setting Sender - searching Email by "Sender" works after adding this line
                                                                 try
                                                                 {
-                                                                    Domino.NotesItem item_Sender_DOMINO = docEmbedded_DOMINO.ReplaceItemValue("From", msg_TMP1.From.ToString());
+                                                                    docEmbedded_DOMINO.ReplaceItemValue("From", msg_TMP1.From.ToString());
                                                                 }
                                                                 catch { }
 
                                                                 //Setting Date
                                                                 try
                                                                 {
-                                                                    Domino.NotesItem item_Date_DOMINO = docEmbedded_DOMINO.ReplaceItemValue("$PubDate", mailMessage.Date);
+                                                                    docEmbedded_DOMINO.ReplaceItemValue("$PubDate", mailMessage.Date);
                                                                 }
                                                                 catch { }
 
@@ -1059,7 +1035,7 @@ namespace QuadeRio
                                                                 {
                                                                     try
                                                                     {
-                                                                        Domino.NotesEmbeddedObject eo_DOMINO = rtfBody_DOMINO.EmbedObject(Domino.EMBED_TYPE.EMBED_ATTACHMENT, "", strRTF_DOMINO, "Attachments");
+                                                                        rtfBody_DOMINO.EmbedObject(Domino.EMBED_TYPE.EMBED_ATTACHMENT, "", strRTF_DOMINO, "Attachments");
                                                                     }
                                                                     catch { }
                                                                 }
@@ -1072,14 +1048,14 @@ namespace QuadeRio
                                                                         string strAttachPath = strTMP_Path_email + Path.GetFileName(attEach.Name.Replace('\\', '/'));
                                                                         attEach.Save(strAttachPath);
 
-                                                                        int trackItem = em_TMP.Add(strAttachPath);
+                                                                        em_TMP.Add(strAttachPath);
 
-                                                                        Domino.NotesEmbeddedObject eo_DOMINO = rtfBody_DOMINO.EmbedObject(Domino.EMBED_TYPE.EMBED_ATTACHMENT, "", strAttachPath, "Attachments");
+                                                                        rtfBody_DOMINO.EmbedObject(Domino.EMBED_TYPE.EMBED_ATTACHMENT, "", strAttachPath, "Attachments");
                                                                     }
                                                                     catch { }
                                                                 }
 
-                                                                bool meta_BOOL_DOMINO = docEmbedded_DOMINO.Save(true, true, false);
+                                                                docEmbedded_DOMINO.Save(true, true, false);
                                                                 docEmbedded_DOMINO.PutInFolder(strCurrentFolder, true);
 
                                                                 foreach (string strEmbedAttachmentEach in em_TMP)

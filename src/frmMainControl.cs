@@ -139,7 +139,7 @@ namespace QuadeRio
         }
         private void frmMainControl_Load(object sender, EventArgs e)
         {
-            Boolean blStatus = Application_Load();
+            Application_Load();
             Application_Launch();
         }
         #region "Application Methods..."
@@ -351,7 +351,6 @@ namespace QuadeRio
         /// </summary>
         string GetFileName(MailMessage msg, int intMessageCount, string strMboxFileName)
         {
-            string strOutput = string.Empty;
             string strSubject = string.Empty;
             string strFrom = string.Empty;
             string strOutmsg = string.Empty;
@@ -369,7 +368,6 @@ namespace QuadeRio
                 if (msg.Subject.ToString().Length > 0)
                 {
                     strSubject = msg.Subject.ToString();
-                    string strTmpSubject = strSubject.Trim();
 
                     // Replaces characters that Windows does not allow in file names, plus tab and
                     // newline, with underscores.
@@ -395,7 +393,6 @@ namespace QuadeRio
                 if (msg.From.ToString().Length > 0)
                 {
                     strFrom = msg.From.ToString();
-                    string strTmpFrom = strFrom.Trim();
                     strFrom = strFrom.Replace(@":", @"_");
                     strFrom = strFrom.Replace(@"*", @"_");
                     strFrom = strFrom.Replace(@"?", @"_");
@@ -485,8 +482,7 @@ namespace QuadeRio
                 // Pattern 10 uses only the running message counter.
                 strOutmsg = intMessageCount.ToString();
             }
-            strOutput = strOutmsg;
-            return strOutput;
+            return strOutmsg;
         }
         void ConvertMultiplePSTtoNSF()
         {
@@ -519,7 +515,7 @@ namespace QuadeRio
                 catch
                 {
                     string strMsg = "Lotus Notes client is not installed on this machine." + "\n" + "Convert to NSF option is not possible without having the client installed and a user id created.";
-                    DialogResult dRes = TopMostMessageBox.Show(strMsg, strMessageBoxCaption, MessageBoxButtons.OK);
+                    TopMostMessageBox.Show(strMsg, strMessageBoxCaption, MessageBoxButtons.OK);
                     CleanUp();
                     return;
                 }
@@ -548,7 +544,7 @@ namespace QuadeRio
                 {
                     string strMsg = "Conversion failed";
                     strMsg += "\n" + @"Error while trying to create very first NSF File";
-                    DialogResult dRes = TopMostMessageBox.Show(strMsg, strMessageBoxCaption, MessageBoxButtons.OK);
+                    TopMostMessageBox.Show(strMsg, strMessageBoxCaption, MessageBoxButtons.OK);
                     CleanUp();
                     return;
                 }
@@ -649,8 +645,7 @@ namespace QuadeRio
                 int sourcelength = txtEMCFilePath.Text.LastIndexOf('\\');
                 if (sourcelength != -1)
                 {
-                    strOutputFilePath = txtEMCFilePath.Text.Substring(0);
-                    strOutputFilePath = strOutputFilePath.Remove(sourcelength + 1);
+                    strOutputFilePath = txtEMCFilePath.Text.Remove(sourcelength + 1);
                 }
 
 
@@ -679,7 +674,7 @@ namespace QuadeRio
             }
             catch (Exception ex)
             {
-                DialogResult dRes = MessageBox.Show(ex.Message);
+                MessageBox.Show(ex.Message);
                 CleanUp();
             }
         }
@@ -788,12 +783,11 @@ namespace QuadeRio
                 int sourcelength = txtEMCFilePath.Text.LastIndexOf('\\');
                 if (sourcelength != -1)
                 {
-                    strOutputFilePath = txtEMCFilePath.Text.Substring(0);
-                    strOutputFilePath = strOutputFilePath.Remove(sourcelength + 1);
+                    strOutputFilePath = txtEMCFilePath.Text.Remove(sourcelength + 1);
                 }
 
                 CleanUp();
-                DialogResult dRes = TopMostMessageBox.Show(strMsg, strMessageBoxCaption);
+                TopMostMessageBox.Show(strMsg, strMessageBoxCaption);
                 if (blDemo == true)
                 {
                     strMsg = "This is a DEMO Version";
@@ -817,7 +811,7 @@ namespace QuadeRio
             catch (Exception ex)
             {
                 if (pst != null) pst.Dispose();
-                DialogResult dRes = MessageBox.Show(ex.Message);
+                MessageBox.Show(ex.Message);
                 CleanUp();
             }
         }
