@@ -99,7 +99,7 @@ namespace QuadeRio
                             if (iSavingType == 3)
                             {
                                 //Save as MHTML
-                                if (iAttachmentOption == 8)
+                                if (iConvertOption == 8)
                                 {
                                     string FileName1 = "";
                                     string strFilePath1 = "";
@@ -271,8 +271,6 @@ namespace QuadeRio
                                     }
                                     if (File.Exists(strFilePath1)) File.Delete(strFilePath1);
                                     else strFilePath1 = folderPath + @"\" + num.ToString() + ".eml";
-
-                                    if (iAttachmentOption == 4) strFilePath1 = strFilePath1 + "";
 
                                     mailMessage.Save(strFilePath1, SaveOptions.DefaultEml);
                                 }

@@ -88,7 +88,7 @@ namespace QuadeRio
         const string strkDemoMessage = "Would you like up to migrate up to 1000 items per folders? Purchase Non Demo Version";
 
         // The chosen output option at the start of a run (cboConvertOption.SelectedIndex).
-        int iAttachmentOption;
+        int iConvertOption;
 
         public frmMainControl()
         {
@@ -322,9 +322,9 @@ namespace QuadeRio
                 ProcessMboxFilesToEML, DoConversionWork, ProcessMboxFilesToMBOX, ProcessMboxFilesToPDF, DoConversionWork,
                 ProcessMboxFilesToTIFF, ProcessMboxFilesToDOC, ProcessMboxFilesToRTF };
             ListSourceFiles();
-            iAttachmentOption = cboConvertOption.SelectedIndex;
+            iConvertOption = cboConvertOption.SelectedIndex;
             setControlMethod(-1);
-            ConversionThread = new Thread(runs[iAttachmentOption]);
+            ConversionThread = new Thread(runs[iConvertOption]);
             ConversionThread.Start();
         }
         /// <summary>
